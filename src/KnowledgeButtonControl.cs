@@ -1,5 +1,4 @@
 using KeJian.Data;
-using KeJian.Manager;
 using NewKeJian.Data;
 using NewKeJian.Manager;
 using System.Collections;
@@ -373,7 +372,7 @@ public class KnowledgeButtonControl : MonoBehaviour
             }
             if (isCanChangeTrans)
             {
-                StartCoroutine(KeJian.Manager.GameManager._Instance.SetModelTransfromPos(
+                StartCoroutine(NewKeJian.Manager.GameManager._Instance.SetModelTransfromPos(
                     false, defaultViewData.m_AngleVector, defaultViewData.m_PosVector));
             }
             Debug.Log("==ChangeTransLock==");
@@ -459,11 +458,11 @@ public class KnowledgeButtonControl : MonoBehaviour
         switch (GameGlobal.m_NewCourseWareControl.courseWareMode)
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
-                KeJian.Manager.GameManager._Instance.Reset();      //重置模型复位
+                NewKeJian.Manager.GameManager._Instance.Reset();      //重置模型复位
                 // Relies on defaultViewData being set by the 4D Load_ModelView; without it this
                 // throws.
-                StartCoroutine(KeJian.Manager.GameManager._Instance.SetModelTransfromPos(false, defaultViewData.m_AngleVector, defaultViewData.m_PosVector));       //摄像机角度及位置归正
-                KeJian.Manager.GameManager._Instance.ResetPlayAction();        //重置播放动作
+                StartCoroutine(NewKeJian.Manager.GameManager._Instance.SetModelTransfromPos(false, defaultViewData.m_AngleVector, defaultViewData.m_PosVector));       //摄像机角度及位置归正
+                NewKeJian.Manager.GameManager._Instance.ResetPlayAction();        //重置播放动作
 
                 break;
             case NewCourseWareModes.KeJian_PML:         //工训软课件
@@ -504,7 +503,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
 
-                KeJian.Manager.GameManager._Instance.Back_Home();      //模型复位，摄像机位置复原摄像机角度复原
+                NewKeJian.Manager.GameManager._Instance.Back_Home();      //模型复位，摄像机位置复原摄像机角度复原
                 break;
             case NewCourseWareModes.KeJian_PML:             //工训软课件
 
@@ -634,10 +633,10 @@ public class KnowledgeButtonControl : MonoBehaviour
                 // The argument is the step direction, +1 here and -1 for previous. When it returns
                 // false, a tip is shown in the rate labels for 1 second and then RevertTip puts
                 // the speed text back.
-                if (KeJian.Manager.GameManager._Instance.IsBackshowOrHideBtn(1))
+                if (NewKeJian.Manager.GameManager._Instance.IsBackshowOrHideBtn(1))
                 {
                     WhenClickModelBtn();    //重新显示系统UI
-                    KeJian.Manager.GameManager._Instance.PlayNextAction();     //播放下个动作
+                    NewKeJian.Manager.GameManager._Instance.PlayNextAction();     //播放下个动作
                 }
                 else
                 {
@@ -699,10 +698,10 @@ public class KnowledgeButtonControl : MonoBehaviour
         switch (GameGlobal.m_NewCourseWareControl.courseWareMode)
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
-                if (KeJian.Manager.GameManager._Instance.IsBackshowOrHideBtn(-1))
+                if (NewKeJian.Manager.GameManager._Instance.IsBackshowOrHideBtn(-1))
                 {
                     WhenClickModelBtn();    //重新显示系统UI
-                    KeJian.Manager.GameManager._Instance.PlayPreviousAction();     //播放上个动作
+                    NewKeJian.Manager.GameManager._Instance.PlayPreviousAction();     //播放上个动作
                 }
                 else
                 {
@@ -751,7 +750,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         switch (GameGlobal.m_NewCourseWareControl.courseWareMode)
         {
             case NewCourseWareModes.NewFourDCourseWare:
-                result = KeJian.Manager.GameManager._Instance.ToggleStop();        //暂停
+                result = NewKeJian.Manager.GameManager._Instance.ToggleStop();        //暂停
                 break;
             case NewCourseWareModes.KeJian_PML:
                 result = NewKeJian.Manager.GameManager._Instance.ToggleStop();        //暂停
@@ -794,11 +793,10 @@ public class KnowledgeButtonControl : MonoBehaviour
         else
         {
             isActionOverShow = false;
-            // This branch always calls the KeJian manager, whichever courseware mode is active.
-            KeJian.Manager.GameManager._Instance.BackToIdle();
+            NewKeJian.Manager.GameManager._Instance.BackToIdle();
             // NowActionIndex has to be set through setNowActionIndex before this replay, or the
             // action at its default of 0 is played.
-            KeJian.Manager.GameManager._Instance.PlayAction(NowActionIndex);
+            NewKeJian.Manager.GameManager._Instance.PlayAction(NowActionIndex);
             foreach (Button btn in play_Btns)
             {
                 btn.transform.GetComponent<Image>().sprite = play_Spr;      //按钮变为播放
@@ -835,7 +833,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         {
             case NewCourseWareModes.NewFourDCourseWare:
 
-                speed = KeJian.Manager.GameManager._Instance.ChangePlaySpeed(index);       //播放速度调整
+                speed = NewKeJian.Manager.GameManager._Instance.ChangePlaySpeed(index);       //播放速度调整
                 break;
             case NewCourseWareModes.KeJian_PML:
                 speed = NewKeJian.Manager.GameManager._Instance.ChangePlaySpeed(index);       //播放速度调整
@@ -863,7 +861,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
 
-                KeJian.Manager.GameManager._Instance.resetSpeed();          //播放速度重置
+                NewKeJian.Manager.GameManager._Instance.ResetSpeed();          //播放速度重置
                 break;
             case NewCourseWareModes.KeJian_PML:             //工训软课件
 
@@ -900,7 +898,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         switch (GameGlobal.m_NewCourseWareControl.courseWareMode)
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
-                isMute = KeJian.Manager.GameManager._Instance.ToggleAudioMute();
+                isMute = NewKeJian.Manager.GameManager._Instance.ToggleAudioMute();
                 break;
             case NewCourseWareModes.KeJian_PML:             //工训软课件
                 isMute = NewKeJian.Manager.GameManager._Instance.ToggleAudioMute();
@@ -928,7 +926,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         switch (GameGlobal.m_NewCourseWareControl.courseWareMode)
         {
             case NewCourseWareModes.NewFourDCourseWare:     //4D课件
-                isMute = KeJian.Manager.GameManager._Instance.ToggleBGMMute();
+                isMute = NewKeJian.Manager.GameManager._Instance.ToggleBGMMute();
                 break;
             case NewCourseWareModes.KeJian_PML:             //工训软课件
                 isMute = NewKeJian.Manager.GameManager._Instance.ToggleBGMMute();
@@ -988,7 +986,7 @@ public class KnowledgeButtonControl : MonoBehaviour
                 // The button's SeeViewData type must match the current courseware mode; the 4D and
                 // PML types come from different namespaces.
                 ViewPointData viewData = button.GetComponent<SeeViewData>().ViewPD;
-                StartCoroutine(KeJian.Manager.GameManager._Instance.SetModelTransfromPos(false,
+                StartCoroutine(NewKeJian.Manager.GameManager._Instance.SetModelTransfromPos(false,
                     viewData.m_AngleVector,
                     viewData.m_PosVector));
 

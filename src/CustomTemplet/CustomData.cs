@@ -131,7 +131,7 @@ namespace CustomTemplet
                         {
                             throw new System.InvalidCastException("Unsupported interaction data type: " + typeName);
                         }
-                        BaseInteractionData baseInteractionData = (BaseInteractionData)JsonMapper.ReadValue(dataType, new JsonReader(interactionData.ToJson()));
+                        BaseInteractionData baseInteractionData = (BaseInteractionData)JsonMapper.ToObject(interactionData.ToJson(), dataType);
                         customDataInteraction.interactionDatas.Add(baseInteractionData);
                     }
                     customSceneData.animInteractions.Add(customDataInteraction);

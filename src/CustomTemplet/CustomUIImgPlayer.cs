@@ -1,5 +1,6 @@
 using CyriZo.Data;
 using CyriZo.Player;
+using NewKeJian.UI;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,12 +26,12 @@ namespace CustomTemplet
 
         public void PlayInterImage(Sprite sprite)
         {
-            m_UIImageManager.ShowImage(sprite);
+            m_UIImageManager.ShowImg(sprite, -1, null);
         }
 
         protected override void OnPlay(UIImageData data)
         {
-            m_UIImageManager.ShowImage(data.GetImage(), data.GetConfigData<CustomImageInfData>().GetLinkModelTrans(transform.parent));
+            m_UIImageManager.ShowImg(data.GetImage(), -1, data.GetConfigData<CustomImageInfData>().GetLinkModelTrans(transform.parent));
             base.OnPlay(data);
         }
 
@@ -65,7 +66,7 @@ namespace CustomTemplet
         /// </summary>
         protected void OnPlay_Back(UIImageData data, float time)
         {
-            m_UIImageManager.ShowImage_Back(data.GetImage(), data.GetConfigData<CustomImageInfData>().GetLinkModelTrans(transform.parent), time);
+            m_UIImageManager.ShowImg(data.GetImage(), -1, data.GetConfigData<CustomImageInfData>().GetLinkModelTrans(transform.parent));
             if (!m_CurrentImgDatas.Contains(data))
             {
                 m_CurrentImgDatas.Add(data);
@@ -75,20 +76,20 @@ namespace CustomTemplet
         protected override void OnStop(UIImageData data)
         {
             base.OnStop(data);
-            m_UIImageManager.HideImage(data.GetImage());
+            m_UIImageManager.HideImg(data.GetImage());
         }
 
         public override void Reset()
         {
             base.Reset();
-            m_UIImageManager.ClearAll();
+            m_UIImageManager.Clear();
         }
         /// <summary>
         /// animName is unused: every shown image is cleared, not only this animation's.
         /// </summary>
         public void Reset(string animName)
         {
-            m_UIImageManager.ClearAll();
+            m_UIImageManager.Clear();
         }
     }
 }

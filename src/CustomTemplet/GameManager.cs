@@ -607,11 +607,13 @@ namespace CustomTemplet
         }
         private void PlayInteraction_Video(InteractionData_VideoPlay interaction)
         {
-
+            MoviePlayTrackControl movieControl = FindObjectOfType<MoviePlayTrackControl>();
+            movieControl.SetMoviesPath(interaction.videoName);
+            movieControl.startPlayMoive();
         }
         private void PlayInteraction_URL(InteractionData_URLPlay interaction)
         {
-
+            Application.OpenURL(interaction.url);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace NewKeJian
         {
             // Scaled time: openTime 2 at 0.5x takes 4 real seconds, and a button never opens while
             // paused.
-            yield return new WaitForSeconds(data.openTime);
+            yield return new WaitForSeconds((float)data.openTime);
             m_ModelBtnDir[data].gameObject.SetActive(true);
         }
 

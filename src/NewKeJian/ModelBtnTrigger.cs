@@ -28,11 +28,12 @@ namespace NewKeJian
         }
 
         /// <summary>
-        /// Waits one frame and does nothing. Subclasses override it.
+        /// Waits one frame, then runs the button's action with its index.
         /// </summary>
         protected virtual IEnumerator OnExecute()
         {
             yield return null;
+            m_Action(m_Index);
         }
         public void Reset()
         {

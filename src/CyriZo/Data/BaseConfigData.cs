@@ -25,9 +25,8 @@ namespace CyriZo.Data
         public static T ToData<T>(string jsonString) where T : BaseConfigData
         {
             Type itemType = typeof(T);
-            JsonReader jr = new JsonReader(jsonString);
             // The "as" cast yields null rather than throwing if the result is not a T.
-            return JsonMapper.ReadValue(itemType, jr) as T;
+            return JsonMapper.ToObject(jsonString, itemType) as T;
         }
 
 

@@ -5,8 +5,6 @@ using LitJson;
 using CyriZo.Data;
 using NewKeJian.Manager;
 using UnityEngine;
-using VRKeJian;
-using Kejian;
 using UnityEngine.UI;
 
 namespace NewKeJian.Data

@@ -290,6 +290,7 @@ namespace NewKeJian.Manager
         /// </summary>
         private IEnumerator StartLoad(string modelEffUrl, string customResUrl, CyriZo.Player.BaseActor actor)
         {
+            m_Actor.transform.GetComponentInChildren<ImagePlayer_KeJian>().init();
             ///加载KeJianData配置文件
             WWW www = new WWW(customResUrl + "/KeJianData.Nml");
             yield return www;
@@ -300,6 +301,11 @@ namespace NewKeJian.Manager
             else
             {
                 m_KeJianData = JsonMapper.ToObject<KeJianData>(www.text);
+                // LitJson 不能给 KeyValuePair 的 Key、Value 赋值，模型按钮的动作数据从 JSON 里取回
+                JsonData modelBtnJson = JsonMapper.ToObject(www.text)["modelBtnDatas"];
+                for (int i = 0; i < m_KeJianData.modelBtnDatas.Count; i++)
+                    for (int j = 0; j < m_KeJianData.modelBtnDatas[i].actDatas.Count; j++)
+                        m_KeJianData.modelBtnDatas[i].actDatas[j] = new KeyValuePair<string, string>(modelBtnJson[i]["actDatas"][j]["Key"].ToString(), modelBtnJson[i]["actDatas"][j]["Value"].ToString());
                 //获取idle的名称
                 int idleIndex = m_KeJianData.animDatas.idleAnimIndex;
                 // idleAnimIndex must be a valid index into animClipInfoDatas.

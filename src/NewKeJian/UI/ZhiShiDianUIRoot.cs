@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using DG.Tweening;
 using NewKeJian.Manager;
 using UnityEngine;
 using UnityEngine.UI;
