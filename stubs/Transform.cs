@@ -123,19 +123,51 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Anchors sit at the parent's centre, so the anchored position is the local x and y, and the
-    /// rect is centred on the pivot.
+    /// The pivot is the centre. The anchored position is the pivot's offset from the anchors'
+    /// centre in the parent's rect, and the rect adds the anchors' span to sizeDelta.
     /// </summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta;
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+
+        Vector2 ParentSize
+        {
+            get
+            {
+                RectTransform p = parent as RectTransform;
+                return p == null ? Vector2.zero : new Vector2(p.rect.width, p.rect.height);
+            }
+        }
+
+        Vector2 AnchorOffset
+        {
+            get
+            {
+                Vector2 size = ParentSize;
+                return new Vector2(size.x * ((anchorMin.x + anchorMax.x) / 2 - 0.5f), size.y * ((anchorMin.y + anchorMax.y) / 2 - 0.5f));
+            }
+        }
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+            get { return new Vector2(localPosition.x, localPosition.y) - AnchorOffset; }
+            set
+            {
+                Vector2 p = value + AnchorOffset;
+                localPosition = new Vector3(p.x, p.y, localPosition.z);
+            }
         }
 
-        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = ParentSize;
+                float w = size.x * (anchorMax.x - anchorMin.x) + sizeDelta.x, h = size.y * (anchorMax.y - anchorMin.y) + sizeDelta.y;
+                return new Rect(-w / 2, -h / 2, w, h);
+            }
+        }
     }
 }

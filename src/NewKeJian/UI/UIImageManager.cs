@@ -135,12 +135,12 @@ namespace NewKeJian.UI
             if (isVertical)
             {
                 iTween.MoveTo(image.gameObject, iTween.Hash("x", PosX, "time", 0.3f, "islocal", true,
-                   "oncomplete", "ClearImg", "oncompleteparams", image));
+                   "oncomplete", "ClearImg", "oncompletetarget", gameObject, "oncompleteparams", image));
             }
             else
             {
                 iTween.MoveTo(image.gameObject, iTween.Hash("y", PosX, "time", 0.3f, "islocal", true,
-                   "oncomplete", "ClearImg", "oncompleteparams", image));
+                   "oncomplete", "ClearImg", "oncompletetarget", gameObject, "oncompleteparams", image));
             }
             image.gameObject.GetComponent<Line>().Show(false);
         }
