@@ -57,6 +57,16 @@ public abstract class EngineTest : IDisposable
         Assert.True(Math.Abs(expected - actual) < tolerance, "expected " + expected + " got " + actual);
     }
 
+    /// <summary>Runs frames until the condition holds (at most <paramref name="seconds"/>).</summary>
+    protected static void RunUntil(Func<bool> condition, float seconds = 10f)
+    {
+        for (float t = 0; !condition(); t += Engine.FrameTime)
+        {
+            Assert.True(t < seconds, "condition not met in " + seconds + " s");
+            Engine.Frame();
+        }
+    }
+
     protected static string ClipName(string path)
     {
         return Find<Animator>(path).GetCurrentAnimatorClipInfo(0)[0].clip.name;

@@ -117,6 +117,7 @@ namespace CustomTemplet
                     // A missing interactionType defaults to 0.
                     customDataInteraction.interactionType = (InteractionType)(interaction.Keys.Contains("interactionType") ? int.Parse(interaction["interactionType"].ToString()) : 0);
                     customDataInteraction.openTime = double.Parse(interaction["openTime"].ToString());
+                    customDataInteraction.parentPath = interaction.Keys.Contains("parentPath") ? interaction["parentPath"].ToString() : string.Empty;
                     customDataInteraction.triggerPos = JsonMapper.ToObject<CVector3>(interaction["triggerPos"].ToJson());
                     customDataInteraction.triggerScale = JsonMapper.ToObject<CVector3>(interaction["triggerScale"].ToJson());
                     JsonData interactionDatas = interaction["interactionDatas"];
