@@ -108,6 +108,20 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// The mouse for the next frame: its position, a button pressed or released in that frame
+        /// (-1 for none), and the Mouse X, Mouse Y and Mouse ScrollWheel axes, which stay set.
+        /// </summary>
+        public static void SetMouse(Vector3 position, int buttonDown = -1, int buttonUp = -1, float moveX = 0, float moveY = 0, float scroll = 0)
+        {
+            Input.s_MousePosition = position;
+            if (buttonDown >= 0) Input.s_Down[buttonDown] = true;
+            if (buttonUp >= 0) Input.s_Up[buttonUp] = true;
+            Input.s_Axes["Mouse X"] = moveX;
+            Input.s_Axes["Mouse Y"] = moveY;
+            Input.s_Axes["Mouse ScrollWheel"] = scroll;
+        }
+
+        /// <summary>
         /// One frame: Start, Update, coroutines and Invoke, animators and audio, LateUpdate,
         /// end-of-frame coroutines, then the destroys of the frame.
         /// </summary>
@@ -139,6 +153,8 @@ namespace UnityEngine
                 if (b.m_Started && b.IsRunning && b.enabled) b.CallMessage("LateUpdate");
             ResumeCoroutines(true);
             RunDestroys();
+            Input.s_Down = new bool[3];
+            Input.s_Up = new bool[3];
         }
 
         // ------------------------------------------------------------------ registry
@@ -389,7 +405,7 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; }
     }
 
-    /// <summary>Mouse state that the host sets (see Engine.SetMouse).</summary>
+    /// <summary>Mouse state that the host sets with Engine.SetMouse.</summary>
     public static class Input
     {
         internal static Vector3 s_MousePosition;

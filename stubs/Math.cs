@@ -146,7 +146,7 @@ namespace UnityEngine
             deg %= 360.0;
             if (deg < 0) deg += 360.0;
             if (deg >= 359.9999) deg = 0;
-            return (float)deg;
+            return (float)(deg + 0.0);
         }
 
         public static Quaternion Inverse(Quaternion q)
