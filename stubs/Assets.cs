@@ -293,11 +293,9 @@ namespace UnityEngine
 
         public Object[] LoadAllAssets(Type type) { return m_Doc.m_Assets.Where(type.IsInstanceOfType).ToArray(); }
 
-        /// <summary>With true the loaded assets are destroyed too; false keeps them.</summary>
+        /// <summary>Frees the bundle; the assets loaded from it stay.</summary>
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (unloadAllLoadedObjects)
-                foreach (Object a in m_Doc.m_Assets) a.m_Destroyed = true;
             m_Destroyed = true;
         }
 

@@ -285,12 +285,10 @@ namespace UnityEngine
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
-            this.deviceName = deviceName;
             m_Width = requestedWidth;
             m_Height = requestedHeight;
         }
 
-        public string deviceName { get; private set; }
         public bool isPlaying { get { return m_Playing; } }
         public void Play() { m_Playing = true; }
         public void Stop() { m_Playing = false; }

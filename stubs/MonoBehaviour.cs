@@ -87,7 +87,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_Name == methodName); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_Routine == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         /// <summary>Calls the method by name after <paramref name="time"/> seconds of scaled time.</summary>
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }

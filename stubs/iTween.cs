@@ -8,13 +8,13 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo }
+    public enum EaseType { linear, easeInOutQuad, easeOutExpo }
 
     enum Kind { Move, Scale, Value }
 
     Hashtable m_Args;
     Kind m_Kind;
-    float m_Time, m_Delay, m_Elapsed;
+    float m_Time, m_Elapsed;
     bool m_Local, m_IgnoreTimeScale, m_Started, m_Stopped;
     EaseType m_Ease;
     Vector3 m_From, m_To;
@@ -51,14 +51,13 @@ public class iTween : MonoBehaviour
         t.m_Args = clean;
         t.m_Kind = kind;
         t.m_Time = clean.ContainsKey("time") ? (float)clean["time"] : 1f;
-        t.m_Delay = clean.ContainsKey("delay") ? (float)clean["delay"] : 0f;
         t.m_Local = clean.ContainsKey("islocal") && (bool)clean["islocal"];
         t.m_IgnoreTimeScale = clean.ContainsKey("ignoretimescale") && (bool)clean["ignoretimescale"];
         object ease = clean["easetype"];
         t.m_Ease = ease == null ? EaseType.easeOutExpo : ease is EaseType ? (EaseType)ease : (EaseType)Enum.Parse(typeof(EaseType), ease.ToString());
     }
 
-    /// <summary>Start values are taken when the tween starts, after its delay.</summary>
+    /// <summary>Start values are taken when the tween starts, in its first frame.</summary>
     void Begin()
     {
         Transform tr = transform;
@@ -69,7 +68,7 @@ public class iTween : MonoBehaviour
             return;
         }
         m_From = m_Kind == Kind.Scale ? tr.localScale : (m_Local ? tr.localPosition : tr.position);
-        m_To = m_Args.ContainsKey(m_Kind == Kind.Scale ? "scale" : "position") ? (Vector3)m_Args[m_Kind == Kind.Scale ? "scale" : "position"] : m_From;
+        m_To = m_Args.ContainsKey("scale") ? (Vector3)m_Args["scale"] : m_From;
         if (m_Args.ContainsKey("x")) m_To.x = (float)m_Args["x"];
         if (m_Args.ContainsKey("y")) m_To.y = (float)m_Args["y"];
         if (m_Args.ContainsKey("z")) m_To.z = (float)m_Args["z"];
@@ -79,11 +78,6 @@ public class iTween : MonoBehaviour
     {
         if (m_Stopped) return;
         float dt = m_IgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (m_Delay > 0)
-        {
-            m_Delay -= dt;
-            return;
-        }
         if (!m_Started)
         {
             m_Started = true;
@@ -102,7 +96,7 @@ public class iTween : MonoBehaviour
             if (m_Kind == Kind.Scale) transform.localScale = v;
             else if (m_Local) transform.localPosition = v;
             else transform.position = v;
-            Callback("onupdate", m_Args["onupdateparams"]);
+            Callback("onupdate", null);
         }
         if (p < 1f || m_Stopped) return;
         m_Stopped = true;
@@ -124,8 +118,6 @@ public class iTween : MonoBehaviour
         switch (ease)
         {
             case EaseType.linear: return p;
-            case EaseType.easeInQuad: return p * p;
-            case EaseType.easeOutQuad: return -p * (p - 2);
             case EaseType.easeInOutQuad: return p < 0.5f ? 2 * p * p : -1 + (4 - 2 * p) * p;
             default: return 1 - (float)Math.Pow(2, -10 * p);
         }

@@ -215,13 +215,7 @@ public class CustomTests : EngineTest
     [Fact]
     public void FailedInteractionClipAndEntranceEffect_OnlyLog()
     {
-        string copy = Directory.CreateTempSubdirectory().FullName;
-        foreach (string file in Directory.GetFiles(Samples("custom"), "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(Samples("custom"), file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
+        string copy = CopyOfSamples("custom");
         File.Delete(Path.Combine(copy, "InteractionRes/Sound/ding.wav"));
         Directory.Delete(Path.Combine(copy, "BornEffects"), true);
         Host.Start("custom", copy);

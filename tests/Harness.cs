@@ -25,6 +25,19 @@ public abstract class EngineTest : IDisposable
 
     protected static string Samples(string name) { return Path.Combine(Host.Root(), "samples", name); }
 
+    /// <summary>A copy of a sample folder that a test may break.</summary>
+    protected static string CopyOfSamples(string name)
+    {
+        string copy = Directory.CreateTempSubdirectory().FullName;
+        foreach (string file in Directory.GetFiles(Samples(name), "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(copy, Path.GetRelativePath(Samples(name), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        return copy;
+    }
+
     protected static GameObject Find(string path)
     {
         GameObject go = GameObject.Find(path);

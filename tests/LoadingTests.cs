@@ -9,22 +9,10 @@ using Xunit;
 /// <summary>The loaders (GameManager, ResourcesManager) on files that fail and over http.</summary>
 public class LoadingTests : EngineTest
 {
-    static string CopyOfPml()
-    {
-        string copy = Directory.CreateTempSubdirectory().FullName;
-        foreach (string file in Directory.GetFiles(Samples("pml"), "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(copy, Path.GetRelativePath(Samples("pml"), file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        return copy;
-    }
-
     [Fact]
     public void MissingArtFile_IsLoggedAndTheLoadGoesOn()
     {
-        string pml = CopyOfPml();
+        string pml = CopyOfSamples("pml");
         File.Delete(Path.Combine(pml, "ModelArtRes/anim1/Sound/click.wav"));
         File.Delete(Path.Combine(pml, "UIArtRes/ButtonImages/kp0.png"));
         Host.Start("pml", pml);

@@ -188,7 +188,7 @@ public class ViewTests : EngineTest
         Engine.Frame();
         Vector3 model = Find("Actor").transform.localPosition;
         Assert.Equal(1f, model.x);
-        Near(0.2f * 6 * Mathf.Sin(30 * Mathf.Deg2Rad) / Mathf.Cos(30 * Mathf.Deg2Rad), model.y);
+        Near(0.2f * 6 * (float)System.Math.Tan(System.Math.PI / 6), model.y);
         Engine.SetMouse(center, -1, 1);
         Engine.Frame();
 
