@@ -42,6 +42,8 @@ namespace UnityEngine
             Application.dataPath = dataPath;
             Application.loadedLevelName = string.Empty;
             AudioListener.volume = 1f;
+            Screen.orientation = ScreenOrientation.Portrait;
+            Resources.s_Loaded.Clear();
             RenderTexture.active = null;
             UnityEngine.EventSystems.EventSystem.current = null;
         }
