@@ -297,16 +297,18 @@ namespace UnityEngine
 
         static void ResumeCoroutines(bool endOfFrame)
         {
-            foreach (Coroutine c in s_Coroutines.ToArray())
+            // What each waits for is read now, so one that yields again in this pass waits on.
+            foreach (KeyValuePair<Coroutine, object> pair in s_Coroutines.Select(c => new KeyValuePair<Coroutine, object>(c, c.m_Wait)).ToArray())
             {
-                if (c.m_Done) continue;
+                Coroutine c = pair.Key;
+                object wait = pair.Value;
+                if (c.m_Done || c.m_Wait != wait) continue;
                 if (!c.m_Owner.IsRunning)
                 {
                     c.m_Done = true;
                     s_Coroutines.Remove(c);
                     continue;
                 }
-                object wait = c.m_Wait;
                 if ((wait is WaitForEndOfFrame) != endOfFrame) continue;
                 if (endOfFrame) { Step(c); continue; }
                 if (c.m_Frame >= s_Frame) continue;

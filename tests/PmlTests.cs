@@ -238,17 +238,18 @@ public class PmlTests : EngineTest
     {
         StartPml();
         RecordHelper.StartRecord(0);
+        Click("Fast");
         Click("Button_0");
-        Engine.Run(0.9f);
+        Engine.Run(0.45f);
         Assert.Null(GameObject.Find("ModelBtn0"));
-        Engine.Run(0.2f);
+        Engine.Run(0.1f);
         Click("ModelBtn0");
         Engine.Run(0.1f);
         Assert.Equal("anim3", ClipName("Actor/Model"));
         Assert.Equal("narration3", Find<AudioSource>("Actor/AudioPlayer").clip.name);
         Assert.False(Find("ModelBtnPlayer").transform.Find("ModelBtn0").gameObject.activeSelf);
 
-        Engine.Run(0.5f);
+        Engine.Run(0.2f);
         Click("ModelBtn1");
         Engine.Run(0.1f);
         Assert.Equal("GlowMat", Find<Renderer>("Actor/Model/Body").sharedMaterial.name);

@@ -25,7 +25,7 @@ public class ViewTests : EngineTest
     }
 
     /// <summary>The PML scene with its camera on an orbit rig placed at the idle view.</summary>
-    static CamRot Rig()
+    static CamRot Rig(Vector3 idleAngle)
     {
         Engine.LoadScene(Path.Combine(Host.Root(), "example", "pml.scene.json"));
         GameObject rig = new GameObject("CamRig");
@@ -35,7 +35,7 @@ public class ViewTests : EngineTest
         Camera.main.transform.SetParent(rig.transform, false);
         Camera.main.transform.localPosition = Vector3.zero;
         CameraViewData_KeJian data = new CameraViewData_KeJian();
-        data.anglePosLimit.idleViewData = Point(Vector3.zero, new Vector3(0, 0, 1), -5, 0);
+        data.anglePosLimit.idleViewData = Point(idleAngle, new Vector3(0, 0, 1), -5, 0);
         data.anglePosLimit.angleRange = new AnglePosLimit_KeJian.FloatRange(-60, 60);
         data.anglePosLimit.posXRange = new AnglePosLimit_KeJian.FloatRange(-1, 1);
         rot.Init(Find("Actor").transform, data);
@@ -140,7 +140,7 @@ public class ViewTests : EngineTest
     [Fact]
     public void InsideView_IsMadeOnceWithTheRecordAndAPictureOfAThirdOfTheScreen()
     {
-        CamRot rot = Rig();
+        CamRot rot = Rig(Vector3.zero);
         string before = rot.CurrentViewPointData.ToString();
         SavedViewData saved = new SavedViewData(1);
         saved.InitOfficialViewDatas(new ViewModel[0]);
@@ -165,22 +165,23 @@ public class ViewTests : EngineTest
     [Fact]
     public void OrbitCamera_RotatesWithPitchClampedAndYawFree()
     {
-        CamRot rot = Rig();
+        CamRot rot = Rig(new Vector3(10, 20, 0));
+        Near(new Vector3(10, 20, 0), rot.transform.localEulerAngles);
         Near(new Vector3(0, 0, -5), Camera.main.transform.localPosition);
         Near(new Vector3(0, 0, 1), Find("Actor").transform.localPosition);
         Engine.SetMouse(Vector3.zero, 0, -1, 30, -60);
         Engine.Run(1f);
         Assert.Equal(60f, rot.transform.localEulerAngles.x, 2);
-        Near(Mathf.Repeat(30 * 100, 360), rot.transform.localEulerAngles.y, 0.5f);
+        Near(Mathf.Repeat(20 + 30 * 100, 360), rot.transform.localEulerAngles.y, 0.5f);
         Engine.SetMouse(Vector3.zero, -1, 0);
         Engine.Run(0.5f);
-        Near(Mathf.Repeat(30 * 100, 360), rot.transform.localEulerAngles.y, 0.5f);
+        Near(Mathf.Repeat(20 + 30 * 100, 360), rot.transform.localEulerAngles.y, 0.5f);
     }
 
     [Fact]
     public void OrbitCamera_RightDragMovesTheModelWithinItsRangesAndTheWheelZooms()
     {
-        Rig();
+        Rig(Vector3.zero);
         Vector3 center = new Vector3(640, 360, 0);
         Engine.SetMouse(center, 1);
         Engine.Frame();
@@ -202,7 +203,7 @@ public class ViewTests : EngineTest
     [Fact]
     public void OrbitCamera_GlidesToAViewWithTheUsersControlOffUntilItArrives()
     {
-        CamRot rot = Rig();
+        CamRot rot = Rig(Vector3.zero);
         rot.SetPosition(Point(new Vector3(0, 90, 0), new Vector3(0, 0, 2), -3, 1));
         Engine.Run(0.5f);
         Engine.SetMouse(Vector3.zero, 0, -1, 0, -60);
