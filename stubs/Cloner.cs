@@ -1,12 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): Instantiate. A game object tree is copied with its
 // components; serialized fields are copied as Unity copies them, and references into the copied
-// tree are pointed at the copies. Events are copied without their run-time listeners.
+// tree are pointed at the copies. Events are copied without their run-time listeners, which are
+// not serialized.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -99,7 +99,6 @@ namespace UnityEngine
                 Object mapped;
                 return map.TryGetValue(o, out mapped) ? mapped : o;
             }
-            if (value is UnityEventBase) return Activator.CreateInstance(value.GetType(), true);
             Array arr = value as Array;
             if (arr != null)
             {

@@ -11,12 +11,9 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Listeners added at run time; Instantiate gives a copy none of them.</summary>
+    /// <summary>Listeners added at run time are not serialized, so Instantiate gives a copy none.</summary>
     [Serializable]
-    public abstract class UnityEventBase { }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         [NonSerialized] List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
@@ -25,7 +22,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
+    public abstract class UnityEvent<T0>
     {
         [NonSerialized] List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }

@@ -71,6 +71,8 @@ public class PmlTests : EngineTest
         Assert.Null(GameObject.Find("SeePoint"));
         Engine.Run(3f);
         Assert.Equal("anim2", ClipName("Actor/Model"));
+        Engine.Run(2f);
+        Assert.Equal("idle", ClipName("Actor/Model"));
 
         Manager.PlayAction(1);
         Engine.Run(0.1f);
