@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the frame loop and the host's surface (not Unity's):
-// reset the engine, load a scene document, run frames, click an object. Also Time, Debug,
-// Application, Screen and Input.
+// reset the engine, load a scene document, run frames, tap, point at or press an object, set the
+// mouse. Also Time, Debug, Application, Screen and Input.
 using System;
 using System.Collections;
 using System.Collections.Generic;
