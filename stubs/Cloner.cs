@@ -74,7 +74,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
                     if (!engine && (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !IsSerializable(f.FieldType))) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
@@ -87,7 +87,7 @@ namespace UnityEngine
             if (t.IsArray) return IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (t.Assembly == typeof(object).Assembly || typeof(Delegate).IsAssignableFrom(t)) return false;
-            return t.IsValueType || t.IsSerializable;
+            return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map)

@@ -1,5 +1,6 @@
 // Stand-ins for the host programs around the scripts. MoviePlayer stands for the video plug-in's
-// player (it keeps the movie list and its playing, paused and loop state; it draws nothing).
+// player (it keeps the movie list and its playing, paused and loop state, logs each call, and
+// draws nothing).
 // Mirror stands for the reflection renderer. ARSDKFunction stands for the AR SDK object the app
 // hands in (it records the tracking mode). GameInteraction stands for the messages to the native
 // app (each is logged).
@@ -24,13 +25,20 @@ public class MoviePlayer : MonoBehaviour
     {
         m_Playing = Movies.Length > 0 && !string.IsNullOrEmpty(Movies[0].MovieFile);
         m_Paused = false;
-        Debug.Log("MoviePlayer.PlayMovie: " + (m_Playing ? Movies[0].MovieFile : "nothing to play"));
+        Report("PlayMovie");
     }
 
-    public void Play() { m_Paused = false; }
-    public void Pause() { m_Paused = true; }
-    public void Stop() { m_Playing = false; }
-    public void LoopMovie(bool loop) { m_Loop = loop; }
+    public void Play() { m_Paused = false; Report("Play"); }
+    public void Pause() { m_Paused = true; Report("Pause"); }
+    public void Stop() { m_Playing = false; Report("Stop"); }
+    public void LoopMovie(bool loop) { m_Loop = loop; Report("LoopMovie"); }
+
+    /// <summary>Logs the call with the movie and its state.</summary>
+    void Report(string call)
+    {
+        Debug.Log(string.Format("MoviePlayer.{0}: {1} ({2}{3}{4})", call, Movies.Length > 0 ? Movies[0].MovieFile : "no movie",
+            m_Playing ? "playing" : "stopped", m_Paused ? ", paused" : "", m_Loop ? ", looping" : ""));
+    }
 }
 
 public class Mirror : MonoBehaviour { }

@@ -15,7 +15,7 @@ public class iTween : MonoBehaviour
     Hashtable m_Args;
     Kind m_Kind;
     float m_Time, m_Elapsed;
-    bool m_Local, m_IgnoreTimeScale, m_Started, m_Stopped;
+    bool m_Local, m_IgnoreTimeScale, m_Begun, m_Stopped;
     EaseType m_Ease;
     Vector3 m_From, m_To;
     float m_FromValue, m_ToValue;
@@ -78,9 +78,9 @@ public class iTween : MonoBehaviour
     {
         if (m_Stopped) return;
         float dt = m_IgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (!m_Started)
+        if (!m_Begun)
         {
-            m_Started = true;
+            m_Begun = true;
             Begin();
             Callback("onstart", m_Args["onstartparams"]);
             if (m_Stopped) return;
