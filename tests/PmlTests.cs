@@ -56,6 +56,8 @@ public class PmlTests : EngineTest
 
         Assert.Equal("idle", ClipName("Actor/Model"));
         Near(new Vector3(0, -0.5f, 3), Find("Actor").transform.localPosition);
+        Manager.Actor.ToggleModelGround(false);
+        Assert.Null(GameObject.Find("Actor/Model/Ground"));
     }
 
     [Fact]
@@ -194,6 +196,60 @@ public class PmlTests : EngineTest
         Assert.Equal("idle", ClipName("Actor/Model"));
         Assert.Equal(-1, Manager.m_CurrentActionIndex);
         Near(new Vector3(0, -0.5f, 3), Find("Actor").transform.localPosition);
+    }
+
+    [Fact]
+    public void ActionEnd_HoldsThePlayPanelAndPlayReplaysTheAction()
+    {
+        StartPml();
+        Controls.setNowActionIndex(1);
+        Controls.WhenActionEndShowPlayControl();
+        Assert.Same(Controls.pause_Spr, Find<Image>("Play").sprite);
+        Assert.Equal(string.Empty, Find<Text>(RateText).text);
+        Near(Vector3.zero, Find("Fast").transform.localScale);
+        Engine.Run(4f);
+        Near(Vector3.one, Find("Play_Ctrl").transform.localScale);
+
+        Click("Play");
+        Assert.Equal(1, Manager.m_CurrentActionIndex);
+        Assert.Equal("anim3", ClipName("Actor/Model"));
+        Near(Vector3.zero, Find("Play_Ctrl").transform.localScale);
+        Assert.Same(Controls.play_Spr, Find<Image>("Play").sprite);
+        Assert.Equal("1x", Find<Text>(RateText).text);
+    }
+
+    [Fact]
+    public void ResetKnowPage_RestartsTheActionAtNormalSpeedFromItsView()
+    {
+        StartPml();
+        Click("Button_0");
+        Click("Fast");
+        Engine.Run(0.5f);
+        Controls.Reset_KnowPage();
+        Engine.Run(0.1f);
+        Assert.Equal("anim1", ClipName("Actor/Model"));
+        Assert.True(Find<Animator>("Actor/Model").GetCurrentAnimatorStateInfo(0).normalizedTime < 0.1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("1x", Find<Text>(RateText).text);
+        Near(new Vector3(0, 0, 2), Find("Actor").transform.localPosition);
+    }
+
+    [Fact]
+    public void ScreenChange_SwapsTheModelPositionOncePerChangeAndASaveHoldsIt()
+    {
+        StartPml();
+        SetModelTransform placement = Find<SetModelTransform>("Actor");
+        Manager.ResetHomePageModeTrans(2);
+        Near(new Vector3(-0.5f, 0, 3), placement.pos);
+        Manager.ResetHomePageModeTrans(2);
+        Near(new Vector3(-0.5f, 0, 3), placement.pos);
+        Engine.Frame();
+        Near(new Vector3(0, -0.5f, 3), Find("Actor").transform.localPosition);
+        Manager.SetModelTransformPos();
+        Engine.Frame();
+        Near(new Vector3(-0.5f, 0, 3), Find("Actor").transform.localPosition);
+        Manager.ResetHomePageModeTrans(1);
+        Near(new Vector3(0, -0.5f, 3), placement.pos);
     }
 
     [Fact]
