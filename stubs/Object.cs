@@ -210,15 +210,17 @@ namespace UnityEngine
             Messages.Send(this, methodName, value, true);
         }
 
-        /// <summary>An active scene object by name, or by a path from a root ("Root/Child").</summary>
+        /// <summary>An active scene object by name, or by a path ("Parent/Child"; "/Root/Child" from a root).</summary>
         public static GameObject Find(string name)
         {
+            bool fromRoot = name.StartsWith("/");
+            name = name.TrimStart('/');
             foreach (GameObject go in Engine.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
                 if (name.Contains("/"))
                 {
-                    if (go.m_Transform.m_Parent != null) continue;
+                    if (fromRoot && go.m_Transform.m_Parent != null) continue;
                     string[] parts = name.Split(new[] { '/' }, 2);
                     if (go.name != parts[0]) continue;
                     Transform t = go.m_Transform.Find(parts[1]);
