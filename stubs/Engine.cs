@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -398,7 +399,11 @@ namespace UnityEngine
         /// <summary>Set by the host: the folder whose Resources/ holds the loadable prefabs.</summary>
         public static string dataPath = string.Empty;
         public static string loadedLevelName = string.Empty;
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.ChineseSimplified; } }
+        /// <summary>The machine's language: English, else Chinese.</summary>
+        public static SystemLanguage systemLanguage
+        {
+            get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "en" ? SystemLanguage.English : SystemLanguage.ChineseSimplified; }
+        }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
     }
 

@@ -52,7 +52,7 @@ public class ComponentTests : EngineTest
         GameObject cam = Camera(new Vector3(0, 30, 0));
         GameObject label = new GameObject("Label", typeof(LookToCam));
         Engine.Frame();
-        Near(-cam.transform.forward, label.transform.forward);
+        Near(-(cam.transform.rotation * Vector3.forward), label.transform.rotation * Vector3.forward);
     }
 
     [Fact]
