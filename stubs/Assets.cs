@@ -305,7 +305,7 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
+    public class AssetBundleCreateRequest : YieldInstruction
     {
         public AssetBundle assetBundle { get; internal set; }
     }

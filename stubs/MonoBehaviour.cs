@@ -19,8 +19,6 @@ namespace UnityEngine
     /// <summary>Resumes after LateUpdate of the frame.</summary>
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public class AsyncOperation : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
