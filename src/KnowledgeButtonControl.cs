@@ -794,8 +794,7 @@ public class KnowledgeButtonControl : MonoBehaviour
         {
             isActionOverShow = false;
             NewKeJian.Manager.GameManager._Instance.BackToIdle();
-            // NowActionIndex has to be set through setNowActionIndex before this replay, or the
-            // action at its default of 0 is played.
+            // NowActionIndex is the point GameManager.PlayAction played last.
             NewKeJian.Manager.GameManager._Instance.PlayAction(NowActionIndex);
             foreach (Button btn in play_Btns)
             {

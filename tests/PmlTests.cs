@@ -202,8 +202,11 @@ public class PmlTests : EngineTest
     public void ActionEnd_HoldsThePlayPanelAndPlayReplaysTheAction()
     {
         StartPml();
-        Controls.setNowActionIndex(1);
-        Controls.WhenActionEndShowPlayControl();
+        Click("Button_1");
+        Engine.Run(2.8f);
+        Assert.False(Controls.isActionOverShow);
+        Engine.Run(0.3f);
+        Assert.True(Controls.isActionOverShow);
         Assert.Same(Controls.pause_Spr, Find<Image>("Play").sprite);
         Assert.Equal(string.Empty, Find<Text>(RateText).text);
         Near(Vector3.zero, Find("Fast").transform.localScale);
@@ -216,6 +219,11 @@ public class PmlTests : EngineTest
         Near(Vector3.zero, Find("Play_Ctrl").transform.localScale);
         Assert.Same(Controls.play_Spr, Find<Image>("Play").sprite);
         Assert.Equal("1x", Find<Text>(RateText).text);
+
+        Engine.Run(1f);
+        Click("Home");
+        Engine.Run(4f);
+        Assert.False(Controls.isActionOverShow);
     }
 
     [Fact]

@@ -64,6 +64,15 @@ namespace NewKeJian
         }
 
         /// <summary>
+        /// The narration has ended or been stopped.
+        /// </summary>
+        public override void Stop()
+        {
+            base.Stop();
+            GameManager._Instance.Actor.isAudioOver = true;
+        }
+
+        /// <summary>
         /// Clears played flags before the base reset so one-shot clips can play again.
         /// </summary>
         public override void Reset()

@@ -138,6 +138,15 @@ namespace CyriZo.Player
         {
             m_Avatar.RePlayAnim();
         }
+        /// <summary>
+        /// The action's clip event: marks the action over and goes back to idle.
+        /// </summary>
+        public void OnBackToIdle()
+        {
+            isActionOver = true;
+            BackToIdle(false);
+        }
+
         public void BackToIdle(bool isAnimLoop = false)
         {
             Debug.Log("Idle Anim Name: " + m_IdleAnimName);

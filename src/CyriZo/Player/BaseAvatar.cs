@@ -510,7 +510,7 @@ namespace CyriZo.Player
 
         public void BackToIdle()
         {
-            transform.parent.SendMessage("BackToIdle", false);
+            transform.parent.SendMessage("OnBackToIdle");
         }
 
     }//end

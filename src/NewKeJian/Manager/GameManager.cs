@@ -396,6 +396,10 @@ namespace NewKeJian.Manager
             }
             ActionData_KeJian data = m_ActionDatas_KeJian[actionIndex];
             m_CurrentActionIndex = actionIndex;
+            m_KnowledgeControl.setNowActionIndex(actionIndex);
+            m_Actor.isMainMenu = false;
+            // 没有解说的知识点，解说视为已结束
+            m_Actor.isAudioOver = !m_KeJianData.animDatas.animClipInfoDatas.Any(clip => clip.audioDatas.Count > 0 && data.GetAnimString().Contains(clip.animClipName));
             m_Actor.PlayAnimation(data.isAnimLoop, data.GetAnimString());
             StartCoroutine(m_KnowledgeControl.Load_ModelView(data.camData, data.getImage()));
         }
@@ -426,6 +430,7 @@ namespace NewKeJian.Manager
         public void Back_Home()
         {
             m_HomePageControl.Back_Home();
+            m_Actor.isMainMenu = true;
             StartCoroutine(SetModelTransformPosAndScale(true, m_ModelHomeData.angle.GetVector(), m_ModelHomeData.pos.GetVector()));
             BackToIdle();  
         }
