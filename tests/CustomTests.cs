@@ -44,6 +44,8 @@ public class CustomTests : EngineTest
         Assert.Equal(1f, ((InteractionData_AudioPlay)datas[0]).GetClip().length, 2);
         Assert.Equal(0.5f, ((InteractionData_AudioPlay)datas[1]).GetClip().length, 2);
         Assert.Equal(5, ((InteractionData_ImagePlay)datas[2]).GetImage().texture.width);
+        Assert.Equal(1f, Find<AudioSource>("Actor/BGM").clip.length, 2);
+        Assert.True(Find<AudioSource>("Actor/BGM").isPlaying);
 
         Engine.Run(0.1f);
         GameObject effect = Find("ActorParent/Sparkle(Clone)");

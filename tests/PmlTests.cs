@@ -45,6 +45,7 @@ public class PmlTests : EngineTest
         Assert.Equal(0.5f, Field<Dictionary<string, List<AudioClipData>>>(Find<BaseAudioPlayer>("Actor/SoundPlayer"), "m_AudioClipDatas")["anim3"][0].GetClip().length, 2);
         Assert.Equal(6, Field<Dictionary<string, List<UIImageData>>>(Find<BaseImagePlayer>("Actor/UIImgPlayer"), "m_UIImageDatas")["anim1"][0].GetTexture().width);
         Assert.Equal(2f, Find<AudioSource>("Actor/BGM").clip.length, 2);
+        Assert.True(Find<AudioSource>("Actor/BGM").isPlaying);
 
         Transform content = Find("UICanvas/ZhiShiDianUIRoot/Panel_Left/Scroll/Content").transform;
         Assert.Equal(new[] { "Button_0", "Button_1" }, new[] { content.GetChild(0).name, content.GetChild(1).name });
@@ -144,6 +145,10 @@ public class PmlTests : EngineTest
         Click("BGMBtn");
         Assert.True(Find<AudioSource>("Actor/BGM").mute);
         Assert.Same(Controls.m_Sprite_muteBGM, Find<Image>("BGMBtn").sprite);
+        Engine.Run(3f);
+        Click("BGMBtn");
+        Assert.False(Find<AudioSource>("Actor/BGM").mute);
+        Assert.True(Find<AudioSource>("Actor/BGM").isPlaying);
         Click("Voice");
         Assert.False(Find<AudioSource>("Actor/AudioPlayer").mute);
         Assert.Same(Controls.m_Sprite_soundVoice, Find<Image>("Voice").sprite);

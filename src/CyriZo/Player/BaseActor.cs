@@ -121,6 +121,7 @@ namespace CyriZo.Player
         public virtual void InitBGM(AudioClip bgm)
         {
             m_BgmSource.clip = bgm;
+            m_BgmSource.Play();
         }
 
         public virtual void PlayAnimation(params string[] triggers) { PlayAnimation(false, triggers); }
