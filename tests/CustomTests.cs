@@ -197,12 +197,23 @@ public class CustomTests : EngineTest
         Engine.Run(0.3f);
         AudioSource narration = Find<AudioSource>("Actor/AudioPlayer");
         Assert.Equal("narration", narration.clip.name);
+
+        // A hotspot's narration outlives the idle one's countdown; its animation's return to idle
+        // resets the idle narration.
+        Engine.Run(1.1f);
+        Click(Body + "/Trigger_idle_1");
+        Engine.Run(0.9f);
+        Assert.Equal("voice.wav", narration.clip.name);
+        Assert.True(narration.isPlaying);
+        Engine.Run(0.2f);
+        RunUntil(() => ClipName("Actor/Model") == "idle");
+        Engine.Run(0.3f);
+        Assert.Equal("narration", narration.clip.name);
+        Assert.True(narration.isPlaying);
+
         Engine.Run(4f);
         Assert.Equal("idle", ClipName("Actor/Model"));
         Assert.False(narration.isPlaying);
-        Actor.BackToIdle_Custom();
-        Engine.Run(0.3f);
-        Assert.True(narration.isPlaying);
     }
 
     [Fact]

@@ -17,8 +17,8 @@ namespace CustomTemplet
         private bool m_IsPlayingInterClip;
 
         /// <summary>
-        /// An inter clip is played directly and stops normal clips from starting until the
-        /// end-of-clip countdown clears the flag.
+        /// An inter clip is played directly with its own end-of-clip countdown, and stops normal
+        /// clips from starting until it ends or is stopped.
         /// </summary>
         public void PlayInterClip(AudioClip clip)
         {
@@ -30,6 +30,7 @@ namespace CustomTemplet
             m_AudioSource.clip = clip;
             m_AudioSource.time = 0;
             m_AudioSource.Play();
+            m_ClipLength = clip ? clip.length : -1;
 
             m_IsPlayingInterClip = true;
         }
@@ -131,10 +132,14 @@ namespace CustomTemplet
                 {
                     m_ClipLength = -1;
                     Stop();
-
-                    m_IsPlayingInterClip = false;
                 }
             }
+        }
+
+        public override void Stop()
+        {
+            base.Stop();
+            m_IsPlayingInterClip = false;
         }
 
         /// <summary>
