@@ -161,6 +161,7 @@ public class CustomTests : EngineTest
         Click(Body + "/Trigger_idle_0");
         Engine.Run(0.2f);
         Assert.Equal("talk", ClipName("Actor/Model"));
+        GameObject lid = Find(Body + "/Lid");
         Transform tag = Find(Body + "/TagText_0").transform;
         Near(Vector3.zero, tag.localScale);
         Assert.Null(SpriteOfWidth(6));
@@ -176,6 +177,7 @@ public class CustomTests : EngineTest
         Near(idleTime - 0.2f, narration.time, 0.1f);
         Near((idleTime - 0.6f) / 4, Find<Renderer>(Body).material.color.r, 0.03f);
         Assert.NotNull(SpriteOfWidth(6));
+        Assert.False(lid.activeSelf);
         Assert.True(Find<BoxCollider>(Body + "/Trigger_idle_0").enabled);
     }
 

@@ -117,6 +117,9 @@ public class EffectTests : EngineTest
         Material custom = MaterialOf("Actor/Model/Body/Screen");
         Assert.Equal("Tex1", custom.mainTexture.name);
         Near(0.5f, custom.GetFloat("_Progress"), 0.04f);
+        Engine.Run(0.3f);
+        Assert.Equal("Tex1", custom.mainTexture.name);
+        Near(0.8f, custom.GetFloat("_Progress"), 0.04f);
     }
 
     [Fact]

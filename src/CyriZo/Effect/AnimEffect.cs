@@ -32,7 +32,7 @@ namespace CyriZo.Effect
 
         public override void PlayEff(float startTime)
         {
-            base.PlayEff(startTime);
+            base.PlayEff();
             PlayAnim(startTime, 1);
         }
 

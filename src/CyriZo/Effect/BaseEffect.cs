@@ -31,11 +31,11 @@ namespace CyriZo.Effect
         }
 
         /// <summary>
-        /// 从某一时间开始播放（动画回溯时续播）
+        /// 从某一时间开始播放（动画回溯时续播），没有按时间播放的特效照 PlayEff() 播放
         /// </summary>
         public virtual void PlayEff(float startTime)
         {
-            Show(true);
+            PlayEff();
         }
 
         public virtual void StopEff()

@@ -34,12 +34,6 @@ namespace CyriZo.Effect
             m_Renderer.sharedMaterial = m_TargetMat;
         }
 
-        public override void PlayEff(float startTime)
-        {
-            base.PlayEff(startTime);
-            m_Renderer.sharedMaterial = m_TargetMat;
-        }
-
         public override void StopEff()
         {
             m_Renderer.sharedMaterial = m_OriginalMat;

@@ -41,7 +41,7 @@ namespace CyriZo.Effect
 
         public override void PlayEff(float startTime)
         {
-            base.PlayEff(startTime);
+            base.PlayEff();
             StartSwipe(startTime);
         }
 

@@ -30,12 +30,6 @@ namespace CyriZo.Effect
             TogglePlay(true);
         }
 
-        public override void PlayEff(float startTime)
-        {
-            base.PlayEff(startTime);
-            TogglePlay(true);
-        }
-
         public override void StopEff()
         {
             TogglePlay(false);

@@ -137,7 +137,7 @@ namespace CyriZo.Effect
                 return;
             }
             StopEff();
-            base.PlayEff(startTime);
+            base.PlayEff();
             // Splits the start time into a pair index and a fraction. With m_Duration 2 and
             // m_MaxProgress 1, startTime 5 gives startIndex 2 and m_Progress 0.5.
             float eachTextureTime = m_Duration * m_MaxProgress;
