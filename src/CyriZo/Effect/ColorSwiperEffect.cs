@@ -71,7 +71,7 @@ namespace CyriZo.Effect
 
         private void ApplyColor()
         {
-            float progress = m_Duration > 0 ? m_Time / m_Duration : 1;
+            float progress = m_Time / m_Duration;
             switch (m_LoopStyle)
             {
                 case UITweener.Style.Loop:
