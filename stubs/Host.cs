@@ -2,7 +2,7 @@
 // player (it keeps the movie list and its playing, paused and loop state, logs each call, and
 // draws nothing).
 // Mirror stands for the reflection renderer. ARSDKFunction stands for the AR SDK object the app
-// hands in (it records the tracking mode). GameInteraction stands for the messages to the native
+// hands in (it logs the switch). GameInteraction stands for the messages to the native
 // app (each is logged).
 using System;
 using UnityEngine;
@@ -45,11 +45,8 @@ public class Mirror : MonoBehaviour { }
 
 public class ARSDKFunction
 {
-    public bool m_IsGyroTracking;
-
     public void SwitchToGyroTrackingMode()
     {
-        m_IsGyroTracking = true;
         Debug.Log("ARSDK: gyro tracking mode");
     }
 }

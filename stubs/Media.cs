@@ -123,17 +123,14 @@ namespace UnityEngine
             m_Values = new Dictionary<string, object>(source.m_Values);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color
+        {
+            get { object v; return m_Values.TryGetValue("_Color", out v) ? (Color)v : Color.white; }
+            set { m_Values["_Color"] = value; }
+        }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public bool HasProperty(string propertyName) { return shader != null && shader.m_Properties.Contains(propertyName); }
-
-        public Color GetColor(string propertyName)
-        {
-            object v;
-            return m_Values.TryGetValue(propertyName, out v) ? (Color)v : Color.white;
-        }
-        public void SetColor(string propertyName, Color value) { m_Values[propertyName] = value; }
 
         public Texture GetTexture(string propertyName)
         {
@@ -181,8 +178,6 @@ namespace UnityEngine
 
         public void SetVertexCount(int count) { Array.Resize(ref m_Positions, count); }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public int positionCount { get { return m_Positions.Length; } }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public class TextMesh : Component

@@ -43,10 +43,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
     }
 
-    public class UIBehaviour : MonoBehaviour
-    {
-        public bool IsActive() { return enabled && gameObject.activeInHierarchy; }
-    }
+    public class UIBehaviour : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
@@ -74,7 +71,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool IsInteractable() { return m_Interactable; }
 
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
@@ -93,7 +89,7 @@ namespace UnityEngine.UI
         /// <summary>Presses only while active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable()) return;
+            if (!enabled || !gameObject.activeInHierarchy || !interactable) return;
             m_OnClick.Invoke();
         }
     }

@@ -64,9 +64,10 @@ public class ComponentTests : EngineTest
         Engine.Run(1f);
         LineRenderer line = Find("Actor/Model/Body/TagLine_0").GetComponentInChildren<LineRenderer>();
         Transform word = Find("Actor/Model/Body/TagText_0").transform.GetChild(0).GetChild(0);
-        Assert.Equal(2, line.positionCount);
-        Near(line.transform.position, line.GetPosition(0));
-        Vector3 edge = word.InverseTransformPoint(line.GetPosition(1));
+        Vector3[] points = Field<Vector3[]>(line, "m_Positions");
+        Assert.Equal(2, points.Length);
+        Near(line.transform.position, points[0]);
+        Vector3 edge = word.InverseTransformPoint(points[1]);
         Assert.True(Mathf.Abs(Mathf.Abs(edge.x) - 0.6f) < 1e-3f || Mathf.Abs(Mathf.Abs(edge.y) - 0.3f) < 1e-3f, "not on the edge: " + edge.ToString("F3"));
         Assert.True(Mathf.Abs(edge.x) <= 0.601f && Mathf.Abs(edge.y) <= 0.301f);
     }

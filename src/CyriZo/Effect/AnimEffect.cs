@@ -9,14 +9,6 @@ namespace CyriZo.Effect
     {
         Animator m_Animator;
 
-        public override string m_ChineseName
-        {
-            get
-            {
-                return "动画特效";
-            }
-        }
-
         public override void Init()
         {
             base.Init();

@@ -12,14 +12,6 @@ namespace CyriZo.Effect
         Renderer m_Renderer;
         Material m_OriginalMat;
 
-        public override string m_ChineseName
-        {
-            get
-            {
-                return "材质交换特效";
-            }
-        }
-
         public override void Init()
         {
             base.Init();

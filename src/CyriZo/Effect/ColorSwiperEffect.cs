@@ -18,14 +18,6 @@ namespace CyriZo.Effect
         float m_Time;
         bool m_IsPlaying;
 
-        public override string m_ChineseName
-        {
-            get
-            {
-                return "颜色差特效";
-            }
-        }
-
         public override void Init()
         {
             base.Init();

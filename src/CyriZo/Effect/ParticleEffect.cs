@@ -9,14 +9,6 @@ namespace CyriZo.Effect
     {
         ParticleSystem[] m_Particles;
 
-        public override string m_ChineseName
-        {
-            get
-            {
-                return "粒子特效";
-            }
-        }
-
         public override void Init()
         {
             base.Init();
