@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +25,7 @@ public class CVector3
 
     public CVector3(string x, string y, string z)
     {
-        vector = new Vector3(float.Parse(x), float.Parse(y), float.Parse(z));
+        vector = new Vector3(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(y, CultureInfo.InvariantCulture), float.Parse(z, CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -32,20 +33,20 @@ public class CVector3
     /// </summary>
     public string x
     {
-        get { return vector.x.ToString("f4"); }
-        set { vector.x = float.Parse(value); }
+        get { return vector.x.ToString("f4", CultureInfo.InvariantCulture); }
+        set { vector.x = float.Parse(value, CultureInfo.InvariantCulture); }
     }
 
     public string y
     {
-        get { return vector.y.ToString("f4"); }
-        set { vector.y = float.Parse(value); }
+        get { return vector.y.ToString("f4", CultureInfo.InvariantCulture); }
+        set { vector.y = float.Parse(value, CultureInfo.InvariantCulture); }
     }
 
     public string z
     {
-        get { return vector.z.ToString("f4"); }
-        set { vector.z = float.Parse(value); }
+        get { return vector.z.ToString("f4", CultureInfo.InvariantCulture); }
+        set { vector.z = float.Parse(value, CultureInfo.InvariantCulture); }
     }
 
     public Vector3 GetVector()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CustomTemplet;
@@ -71,6 +72,22 @@ public class CustomTests : EngineTest
     }
 
     [Fact]
+    public void CommaCulture_ReadsTheTemplatesDottedNumbers()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            StartCustom();
+            Near(new Vector3(0, -0.5f, 3), Find("Actor").transform.position);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void NormalHotspot_OpensAfterItsTimeAndPlaysEachInteractionAfterItsDelay()
     {
         StartCustom();
@@ -132,6 +149,13 @@ public class CustomTests : EngineTest
         Click(Body + "/Trigger_idle_2/NodeParent/跳/Button");
         Engine.Run(0.1f);
         Assert.Equal("jump", ClipName("Actor/Model"));
+
+        // A menu hotspot closed while its open is pending stays closed.
+        Actor.BackToIdle_Custom();
+        Actor.PlayAnimation(AnimBackType.ToIdle, "wave");
+        Engine.Run(0.2f);
+        Assert.False(Find<BoxCollider>(Body + "/Trigger_idle_2").enabled);
+        Assert.False(menu.Find("dianNode").gameObject.activeSelf);
     }
 
     [Fact]
@@ -179,6 +203,14 @@ public class CustomTests : EngineTest
         Assert.NotNull(SpriteOfWidth(6));
         Assert.False(lid.activeSelf);
         Assert.True(Find<BoxCollider>(Body + "/Trigger_idle_0").enabled);
+
+        // A clip that played no narration or sound resumes with none.
+        Actor.PlayAnimation(AnimBackType.ToLoop, "jump");
+        Engine.Run(0.2f);
+        Actor.PlayAnimation(AnimBackType.ToLast, "talk");
+        Engine.Run(1f);
+        Assert.Equal("jump", ClipName("Actor/Model"));
+        Assert.DoesNotContain("播放音频ID越界", Log);
     }
 
     [Fact]
@@ -238,6 +270,12 @@ public class CustomTests : EngineTest
         Assert.Contains("Error: Load Audio Clip of Interaction is Error", Log);
         Assert.Contains("Error: Load Born Effect Error", Log);
         Assert.NotNull(Actor.transform.Find("Model/Body/Trigger_idle_2").GetComponent<SubTrigger>());
+
+        // The actor still shows and goes idle without its entrance.
+        RunUntil(() => Log.Contains("AnimatoPlay:  idle"));
+        Engine.Run(0.2f);
+        Near(Vector3.one, Find("Actor").transform.localScale);
+        Assert.Null(GameObject.Find("ActorParent"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using CyriZo.Player;
+using System.Globalization;
 
 namespace CustomTemplet
 {
@@ -44,15 +45,14 @@ namespace CustomTemplet
         }
 
         /// <summary>
-        /// idTime has the form "id_delay", for example "3_0.5" gives id 3 and delay 0.5. Parts
-        /// after the second are ignored. A missing '_' or a non-number throws.
+        /// idTime has the form "id_delay", for example "3_0.5" gives id 3 and delay 0.5 in any
+        /// culture. Parts after the second are ignored. A missing '_' or a non-number throws.
         /// </summary>
         public void OnPlayEff_Back(string idTime)
         {
             string[] idTimes = idTime.Split('_');
             int id = int.Parse(idTimes[0]);
-            // float.Parse uses the current culture's decimal separator.
-            float delayTime = float.Parse(idTimes[1]);
+            float delayTime = float.Parse(idTimes[1], CultureInfo.InvariantCulture);
             ((CustomEffectPlayer)m_EffectPlayer).Play_Back(m_CurrentAnimName, id, delayTime);
         }
 
@@ -63,7 +63,7 @@ namespace CustomTemplet
         {
             string[] idTimes = idTime.Split('_');
             int id = int.Parse(idTimes[0]);
-            float delayTime = float.Parse(idTimes[1]);
+            float delayTime = float.Parse(idTimes[1], CultureInfo.InvariantCulture);
             ((CustomAudioPlayer)m_AudioPlayer).Play_Back(m_CurrentAnimName, id, delayTime);
         }
 
@@ -74,7 +74,7 @@ namespace CustomTemplet
         {
             string[] idTimes = idTime.Split('_');
             int id = int.Parse(idTimes[0]);
-            float delayTime = float.Parse(idTimes[1]);
+            float delayTime = float.Parse(idTimes[1], CultureInfo.InvariantCulture);
             ((CustomAudioPlayer)m_SoundPlayer).Play_Back(m_CurrentAnimName, id, delayTime);
         }
 
@@ -85,7 +85,7 @@ namespace CustomTemplet
         {
             string[] idTimes = idTime.Split('_');
             int id = int.Parse(idTimes[0]);
-            float delayTime = float.Parse(idTimes[1]);
+            float delayTime = float.Parse(idTimes[1], CultureInfo.InvariantCulture);
             ((CustomUIImgPlayer)m_UIImgPlayer).Play_Back(m_CurrentAnimName, id, delayTime);
         }
 

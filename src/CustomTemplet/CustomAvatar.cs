@@ -525,10 +525,9 @@ namespace CustomTemplet
                 m_WordTagIDs = wodTagIDs ?? new List<int>();
                 m_EffectTimes = effectTimes ?? new List<IDTimePair>();
 
-                // A default IDTimePair has index 0, not -1, so a fresh record counts as holding
-                // audio/sound id 0 until StopAudio, StopSnd or ToggleRecord overwrites it.
-                m_AudioTime = audioTime ?? new IDTimePair();
-                m_SoundTime = soundTime ?? new IDTimePair();
+                // Index -1 means no audio/sound until ToggleRecord sets the played id.
+                m_AudioTime = audioTime ?? new IDTimePair(-1, 0);
+                m_SoundTime = soundTime ?? new IDTimePair(-1, 0);
                 m_UIImgTimes = uiimgTimes ?? new List<IDTimePair>();
             }
 
@@ -620,9 +619,9 @@ namespace CustomTemplet
 
                 public override string ToString()
                 {
-                    // Formatted as "id_time" with four decimals, which is the string passed to the
-                    // *_Back handlers.
-                    return string.Format("{0}_{1:f4}", index, time);
+                    // Formatted as "id_time" with four decimals and a dot, which is the string passed
+                    // to the *_Back handlers.
+                    return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}_{1:f4}", index, time);
                 }
                 public string ToString(string format)
                 {

@@ -76,8 +76,9 @@ namespace CustomTemplet
         /// </summary>
         public AnimBackType GetIdleBackType()
         {
-            CustomAnimData data = null;
-            if (customAnimDatas.TryGetValue(GetIdleAnimName(), out data))
+            // Looked up by animName, which the dictionary key need not match.
+            CustomAnimData data = customAnimDatas.Values.FirstOrDefault((CustomAnimData value) => { return value.animName == GetIdleAnimName(); });
+            if (data != null)
             {
                 return data.isLoop ? AnimBackType.ToLoop : AnimBackType.ToIdle;
             }

@@ -74,6 +74,7 @@ namespace CustomTemplet
             if (!string.IsNullOrEmpty(customDataWWW.error))
             {
                 Debug.LogError("Load Custom Templet Data Error: " + customDataWWW.error);
+                customDataWWW.Dispose();
                 yield break;
             }
             m_CustomData = CustomData.Json2CustomData(customDataWWW.text);
@@ -277,6 +278,7 @@ namespace CustomTemplet
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Load Audio Clip of Interaction is Error: " + www.error);
+                www.Dispose();
                 yield break;
             }
             AudioClip clip = www.audioClip;
@@ -298,6 +300,7 @@ namespace CustomTemplet
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Load Image of Interaction is Error: " + www.error);
+                www.Dispose();
                 yield break;
             }
             Texture2D tex = www.texture;
@@ -319,6 +322,7 @@ namespace CustomTemplet
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Load Born Effect Error: " + www.error);
+                www.Dispose();
                 yield break;
             }
             // Only the main asset is kept; Unload(false) frees the bundle but keeps loaded
@@ -352,18 +356,17 @@ namespace CustomTemplet
             m_Actor.transform.localPosition = Vector3.zero;
             m_Actor.transform.localEulerAngles = Vector3.zero;
 
-            // Starts invisible; when no effect is chosen the scale stays zero here and only
+            // Starts invisible; without an effect the scale stays zero here and only
             // Init_ModelTransform later can change it.
             m_Actor.transform.localScale = Vector3.zero;
 
             yield return 1;
 
             //如果有特效则播放特效
-            if (!String.IsNullOrEmpty(m_CustomData.bornEffData.effName))
+            // A named effect that failed to load leaves GetBornEffect null and is skipped.
+            if (!String.IsNullOrEmpty(m_CustomData.bornEffData.effName) && m_CustomData.bornEffData.GetBornEffect() != null)
             {
                 #region
-                // Relies on LoadBornEffect having succeeded; a named effect that failed to load
-                // leaves GetBornEffect null and this line throws.
                 GameObject effInstance = Instantiate(m_CustomData.bornEffData.GetBornEffect().m_EffectObj, actorParent.transform.position, actorParent.transform.rotation) as GameObject;
 
                 effInstance.transform.SetParent(actorParent.transform);

@@ -196,9 +196,9 @@ namespace CustomTemplet
 
         public override void Close()
         {
-            // The base Close is empty; any pending OnOpen keeps running and can enable the
-            // collider and marker again.
+            // Stops a pending open so a late enable cannot follow Close.
             base.Close();
+            StopCoroutine("OnOpen");
             m_Collider.enabled = false;
             dianObj.SetActive(false);
         }
