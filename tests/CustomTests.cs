@@ -251,6 +251,23 @@ public class CustomTests : EngineTest
     }
 
     [Fact]
+    public void PausedSound_ResumesAfterAnyPauseAndPlaysToItsEnd()
+    {
+        StartCustom();
+        Engine.Run(0.3f);
+        AudioSource sound = Find<AudioSource>("Actor/SoundPlayer");
+        CustomAudioPlayer player = sound.GetComponent<CustomAudioPlayer>();
+        Assert.True(sound.isPlaying);
+        player.Pause();
+        Engine.Run(1f);
+        player.UnPause();
+        Assert.True(sound.isPlaying);
+
+        Engine.Run(0.5f);
+        Assert.Null(sound.clip);
+    }
+
+    [Fact]
     public void MissingTemplateData_StopsTheLoadWithItsError()
     {
         Host.Start("custom", Directory.CreateTempSubdirectory().FullName);

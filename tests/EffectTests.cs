@@ -112,6 +112,16 @@ public class EffectTests : EngineTest
         Assert.Equal("Tex0", screen.mainTexture.name);
         Assert.Equal(0f, screen.GetFloat("_Progress"));
 
+        // A looping effect with no pair to blend stays still.
+        TextureChangeEffData single = ScriptableObject.CreateInstance<TextureChangeEffData>();
+        single.m_TexChangeObjPath = "Model/Body/Screen";
+        single.m_Textures = new Texture[] { screen.mainTexture };
+        single.m_Duration = 1;
+        single.m_IsLoop = true;
+        single.Init(Find("Actor").transform).PlayEff();
+        Engine.Run(0.3f);
+        Assert.Equal(0f, screen.GetFloat("_Progress"));
+
         StartCustom();
         Custom.OnPlayEff_Back("2_1.5000");
         Material custom = MaterialOf("Actor/Model/Body/Screen");
@@ -120,6 +130,13 @@ public class EffectTests : EngineTest
         Engine.Run(0.3f);
         Assert.Equal("Tex1", custom.mainTexture.name);
         Near(0.8f, custom.GetFloat("_Progress"), 0.04f);
+
+        // Stopping a blend started from a time ends it.
+        Custom.OnPlayEff_Back("2_0.5000");
+        Custom.OnStopEff(2);
+        Engine.Run(0.3f);
+        Assert.Equal("Tex0", custom.mainTexture.name);
+        Assert.Equal(0f, custom.GetFloat("_Progress"));
     }
 
     [Fact]

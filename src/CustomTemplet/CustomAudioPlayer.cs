@@ -31,6 +31,7 @@ namespace CustomTemplet
             m_AudioSource.time = 0;
             m_AudioSource.Play();
             m_ClipLength = clip ? clip.length : -1;
+            m_IsPaused = false;
 
             m_IsPlayingInterClip = true;
         }
@@ -114,6 +115,7 @@ namespace CustomTemplet
                 // becomes the clip length minus the offset.
                 m_AudioSource.time = time;
                 m_ClipLength = clip.length - time;
+                m_IsPaused = false;
             }
             else
             {
@@ -123,12 +125,11 @@ namespace CustomTemplet
 
         protected override void OnPlayEndClear(float delta)
         {
-            if (m_ClipLength > 0)
+            if (m_ClipLength > 0 && !m_IsPaused)
             {
                 m_ClipLength -= delta;
-                // The clip stops once at most one frame of time remains, which is a frame earlier
-                // than an exact countdown.
-                if (m_ClipLength <= delta)
+                // The clip stops once no time remains.
+                if (m_ClipLength <= 0)
                 {
                     m_ClipLength = -1;
                     Stop();

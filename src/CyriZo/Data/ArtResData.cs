@@ -45,6 +45,7 @@ namespace CyriZo.Data
         public void SetConfigString(string value)
         {
             configDataString = value;
+            configData = null;
         }
 
         /// <summary>
@@ -57,6 +58,7 @@ namespace CyriZo.Data
             // The text is stored as JSON, and GetConfigData parses it back from this form, so the
             // two must stay in step.
             configDataString = LitJson.JsonMapper.ToJson(item);
+            configData = null;
         }
 
         /// <summary>
@@ -74,14 +76,12 @@ namespace CyriZo.Data
             }
             else
             {
-                    // configData is parsed once and then cached; later calls return the cached
-                    // object even if configDataString has since changed or T differs.
-                    if(configData == null)
+                    // configData is parsed once and then cached until configDataString is set
+                    // again, or a T the cached object is not asks for it.
+                    if(configData == null || !(configData is T))
                         configData = BaseConfigData.ToData<T>(configDataString);
 
 
-                // With a T that differs from the cached object's type, the as cast yields null
-                // instead of throwing.
                 return configData as T;
             }
         }
@@ -346,9 +346,9 @@ namespace CyriZo.Data
         public string GetResName()
         {
             // effData is the source of truth for the name; resName is overwritten to match
-            // whenever it drifts. This throws if effData is null, as it is after the name-only
-            // constructor.
-            if (this.resName != this.effData.name)
+            // whenever it drifts. Without effData, as after the name-only constructor, resName is
+            // returned as stored.
+            if (this.effData != null && this.resName != this.effData.name)
             { 
                 this.resName = this.effData.name;
             }

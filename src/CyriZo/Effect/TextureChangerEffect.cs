@@ -92,10 +92,10 @@ namespace CyriZo.Effect
                 // one.
                 yield return StartCoroutine("OnChange");
             }
-            if (m_IsLoop)
+            if (m_IsLoop && m_Textures.Length > 1)
             {
                 // Looping restarts from the first pair; the last texture is not blended back into
-                // the first.
+                // the first. With no pair there is nothing to loop.
                 StartCoroutine("SetTexture");
             }
         }
@@ -121,6 +121,7 @@ namespace CyriZo.Effect
             }
             Debug.Log("StopTexTureChangeEff");
             StopCoroutine("SetTexture");
+            StopCoroutine("SetTexture_Index");
             StopCoroutine("OnChange");
             Debug.Log(m_Material);
             // m_DefultTexIndex must be a valid index into m_Textures.
@@ -138,11 +139,11 @@ namespace CyriZo.Effect
             }
             StopEff();
             base.PlayEff();
-            // Splits the start time into a pair index and a fraction. With m_Duration 2 and
-            // m_MaxProgress 1, startTime 5 gives startIndex 2 and m_Progress 0.5.
+            // Splits the start time into a pair index and the progress made in that pair. With
+            // m_Duration 2 and m_MaxProgress 1, startTime 5 gives startIndex 2 and m_Progress 0.5.
             float eachTextureTime = m_Duration * m_MaxProgress;
             int startIndex = (int)(startTime / eachTextureTime);
-            m_Progress = (startTime - startIndex * eachTextureTime) / eachTextureTime;
+            m_Progress = (startTime - startIndex * eachTextureTime) / m_Duration;
             StartCoroutine("SetTexture_Index", startIndex);
         }
 

@@ -24,6 +24,10 @@ namespace CyriZo.Player
         protected AudioSource m_AudioSource;
         protected AudioClipData m_CurrentData;
         protected float m_ClipLength;
+        /// <summary>
+        /// While paused the end-of-clip countdown waits; UnPause, Stop or a new play clear it.
+        /// </summary>
+        protected bool m_IsPaused;
 
         //---------------------------------------初始化部分
         private void Awake()
@@ -76,6 +80,7 @@ namespace CyriZo.Player
             m_CurrentData = data;
             m_AudioSource.clip = m_CurrentData.GetClip();
             m_AudioSource.Play();
+            m_IsPaused = false;
 
             //Wwise 无法获得实际播放时间。。。。。
             if (m_AudioSource.clip)
@@ -94,11 +99,13 @@ namespace CyriZo.Player
         {
             Debug.Log("Pause Clip");
             m_AudioSource.Pause();
+            m_IsPaused = true;
            
         }
         public virtual void UnPause()
         {
             Debug.Log("UnPause Audio");
+            m_IsPaused = false;
             // After Stop or Reset the clip is null, so UnPause does nothing.
             if (m_AudioSource.clip)
             {
@@ -110,6 +117,7 @@ namespace CyriZo.Player
             m_AudioSource.clip = null;
             m_AudioSource.Stop();
             m_ClipLength = 0;
+            m_IsPaused = false;
         }
         //---------------------------------------重置部分
         public virtual void Reset()
@@ -137,14 +145,14 @@ namespace CyriZo.Player
 
         protected virtual void OnPlayEndClear(float delta)
         {
-            if (m_ClipLength > 0)
+            if (m_ClipLength > 0 && !m_IsPaused)
             {
-                // The countdown also runs while paused. Reset does not clear it, so a pending
+                // The countdown waits while paused. Reset does not clear it, so a pending
                 // countdown still calls Stop.
                 m_ClipLength -= delta;
-                // Stops once the remaining time is at most one frame. A 2.0 s clip at 0.5 s frames
-                // goes 1.5, 1.0, 0.5 and stops after 1.5 s.
-                if (m_ClipLength <= delta)
+                // Stops once no time remains. A 2.0 s clip at 0.5 s frames goes 1.5, 1.0, 0.5, 0
+                // and stops after 2.0 s.
+                if (m_ClipLength <= 0)
                 {
                     m_ClipLength = -1;
                     Stop();

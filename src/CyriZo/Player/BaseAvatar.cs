@@ -93,7 +93,8 @@ namespace CyriZo.Player
        
         /// <summary>
         /// StartCoroutine runs this synchronously up to the first yield, so m_Animator is set by
-        /// the time Init returns. m_CurrentTrigger is only filled one frame later.
+        /// the time Init returns. m_CurrentTrigger is only filled one frame later, unless a play has
+        /// set it by then.
         /// </summary>
         private IEnumerator InitAnimCtrl(RuntimeAnimatorController animCtrl)
         {
@@ -112,7 +113,8 @@ namespace CyriZo.Player
                 // 0's clip info is read. The [0] index needs at least one clip playing on layer 0.
                 yield return null;
                 //get current animator state
-                m_CurrentTrigger = m_Animator.GetCurrentAnimatorClipInfo(0)[0].clip.name; 
+                if (string.IsNullOrEmpty(m_CurrentTrigger))
+                { m_CurrentTrigger = m_Animator.GetCurrentAnimatorClipInfo(0)[0].clip.name; }
             }
         }
 

@@ -44,7 +44,7 @@ namespace CyriZo.Player
         }
         /// <summary>
         /// Yields one frame per effect. A duplicate name throws from Dictionary.Add, and null data
-        /// leaves m_Effects null, which Reset and OnPlay then dereference.
+        /// leaves m_Effects null, which OnPlay then dereferences.
         /// </summary>
         public IEnumerator InitEffs(BaseEffData[] effDatas, Transform actorTrans)
         {
@@ -136,7 +136,12 @@ namespace CyriZo.Player
         //----------------------------------------- 重置部分
         public virtual void Reset()
         {
-            // Stops every created effect, whether or not it is playing.
+            // Stops every created effect, whether or not it is playing; before InitEffs there are
+            // none.
+            if (m_Effects == null)
+            {
+                return;
+            }
             foreach (var item in m_Effects)
             {
                 item.Value.StopEff();

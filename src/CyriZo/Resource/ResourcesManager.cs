@@ -122,6 +122,7 @@ namespace CyriZo.Resource
             else
             {
                 Debug.LogError("load Model Error: " + www.error);
+                www.Dispose();
             }
         }
 
