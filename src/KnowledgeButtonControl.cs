@@ -642,14 +642,14 @@ public class KnowledgeButtonControl : MonoBehaviour
                 {
                     foreach (Transform show in rateShows)
                     {
+                        string shownTip = tip;
                         if (LanguageController.Instant().isNeedChangeEnglish())
                         {
-                            // Once English is active, tip is overwritten with tip_En and keeps
-                            // that value.
-                            tip = tip_En;
+                            // tip itself is kept for the other language.
+                            shownTip = tip_En;
                         }
 
-                        show.GetChild(0).GetComponent<Text>().text = tip;
+                        show.GetChild(0).GetComponent<Text>().text = shownTip;
                     }
                     // Invoke looks up the method by name; renaming RevertTip breaks this quietly.
                     Invoke("RevertTip", 1f);
@@ -665,12 +665,13 @@ public class KnowledgeButtonControl : MonoBehaviour
                 {
                     foreach (Transform show in rateShows)
                     {
+                        string shownTip = tip;
                         if (LanguageController.Instant().isNeedChangeEnglish())
                         {
-                            tip = tip_En;
+                            shownTip = tip_En;
                         }
 
-                        show.GetChild(0).GetComponent<Text>().text = tip;
+                        show.GetChild(0).GetComponent<Text>().text = shownTip;
                     }
                     Invoke("RevertTip", 1f);
                 }
@@ -707,12 +708,13 @@ public class KnowledgeButtonControl : MonoBehaviour
                 {
                     foreach (Transform show in rateShows)
                     {
+                        string shownTip = tip;
                         if (LanguageController.Instant().isNeedChangeEnglish())
                         {
-                            tip = tip_En;
+                            shownTip = tip_En;
                         }
 
-                        show.GetChild(0).GetComponent<Text>().text = tip;
+                        show.GetChild(0).GetComponent<Text>().text = shownTip;
                     }
                     Invoke("RevertTip", 1f);
                 }
@@ -728,12 +730,13 @@ public class KnowledgeButtonControl : MonoBehaviour
                 {
                     foreach (Transform show in rateShows)
                     {
+                        string shownTip = tip;
                         if (LanguageController.Instant().isNeedChangeEnglish())
                         {
-                            tip = tip_En;
+                            shownTip = tip_En;
                         }
 
-                        show.GetChild(0).GetComponent<Text>().text = tip;
+                        show.GetChild(0).GetComponent<Text>().text = shownTip;
                     }
                     Invoke("RevertTip", 1f);
                 }
@@ -1039,11 +1042,10 @@ public class KnowledgeButtonControl : MonoBehaviour
         #region 播放功能面板差值
         if (isCanShowOrHidePlayCtrl)     //在可以差值的前提下进行差值
         {
-            // The delta from last_LerpTime is added again every frame and last_LerpTime is not
-            // advanced here, so lerpTime grows faster each frame, not linearly. At 60 fps the
-            // 2-second cutoff is reached well before 2 real seconds.
+            // Real time since the last frame, so the fade takes 2 real seconds at any time scale.
             float tempValue = Time.realtimeSinceStartup - last_LerpTime;
             lerpTime += tempValue;
+            last_LerpTime = Time.realtimeSinceStartup;
 
             for (int i = 0; i < play_Ctrls.Length; i++)
             {

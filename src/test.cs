@@ -17,6 +17,12 @@ public class test : MonoBehaviour {
         yield return www;
 
         AssetBundle ab = www.assetBundle;
+        if (ab == null)
+        {
+            Debug.LogError("Load Model Error: " + www.error);
+            www.Dispose();
+            yield break;
+        }
 
         GameObject go = Instantiate(ab.mainAsset) as GameObject;
 
@@ -26,6 +32,7 @@ public class test : MonoBehaviour {
         // Unload(false) frees the bundle but keeps the instantiated object and the assets it
         // already uses.
         www.assetBundle.Unload(false);
+        www.Dispose();
         www = null;
         System.GC.Collect();
     }

@@ -7,7 +7,11 @@ public class webCamCtrl : MonoBehaviour {
     // Use this for initialization
     void Start () {
         WebCamDevice[] camDevices = WebCamTexture.devices;
-        // Needs at least one camera. With no devices, index 0 throws.
+        // Needs at least one camera; without one there is nothing to show.
+        if (camDevices.Length == 0)
+        {
+            return;
+        }
         deviceName = camDevices[0].name;
         Debug.Log("===deviceName===");
 
@@ -21,7 +25,10 @@ public class webCamCtrl : MonoBehaviour {
     void OnDestroy()
     {
         // Stops capture so the camera is released when this object goes away.
-        webCam.Stop();
+        if (webCam != null)
+        {
+            webCam.Stop();
+        }
         Debug.Log("===Stop===");
         deviceName = null;
         webCam = null;

@@ -59,6 +59,14 @@ public class PmlTests : EngineTest
         Near(new Vector3(0, -0.5f, 3), Find("Actor").transform.localPosition);
         Manager.Actor.ToggleModelGround(false);
         Assert.Null(GameObject.Find("Actor/Model/Ground"));
+
+        // A list a little taller than its view scrolls end to end, each end freeing the other button.
+        const string Panel = "UICanvas/ZhiShiDianUIRoot/Panel_Left";
+        Find<RectTransform>(Panel + "/Scroll").sizeDelta = new Vector2(300, 200);
+        Find<ZhiShiDianUIRoot>("UICanvas/ZhiShiDianUIRoot").InitOthers();
+        Click(Panel + "/Button_Down");
+        Click(Panel + "/Button_Up");
+        Assert.True(Find<Button>(Panel + "/Button_Down").interactable);
     }
 
     [Fact]
@@ -177,10 +185,12 @@ public class PmlTests : EngineTest
         Click("PlayCtrlTrigger");
         Engine.Run(1f);
         Near(Vector3.one, Find("Play_Ctrl").transform.localScale);
-        Assert.Equal(1f, Find<CanvasGroup>("Play_Ctrl").alpha);
         Engine.Run(1.5f);
         Assert.Equal(1f, Find<CanvasGroup>("Play_Ctrl").alpha);
+        // The fade-out starts after three idle seconds and takes two.
         Engine.Run(1.5f);
+        Near(Vector3.one, Find("Play_Ctrl").transform.localScale);
+        Engine.Run(1.1f);
         Near(Vector3.zero, Find("Play_Ctrl").transform.localScale);
         Assert.Equal(0f, Find<CanvasGroup>("Play_Ctrl").alpha);
     }
@@ -355,6 +365,26 @@ public class PmlTests : EngineTest
         Assert.False(Manager.ToggleAllMute());
         GameGlobal.m_gamecontrol.isMuteMode = false;
         Assert.Equal(0f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void UIImages_TakeTheFreeSlotsOfTheirOrientationAndFollowAFlip()
+    {
+        StartPml();
+        UIImageManager manager = Find<UIImageManager>("UIImageManager");
+        Sprite[] sprites = new Sprite[5];
+        for (int i = 0; i < sprites.Length; i++)
+        {
+            sprites[i] = Sprite.Create(new Texture2D(i + 1, 1), new Rect(0, 0, i + 1, 1), Vector2.zero);
+            manager.ShowImg(sprites[i], -1, null);
+        }
+        Assert.Contains("UIImage Pos Index Error: -1", Log);
+        Assert.Null(Find<Image>("Image_Up_L").sprite);
+
+        manager.ChangeScreen();
+        Assert.Same(sprites[3], Find<Image>("Image_Up_L").sprite);
+        manager.ShowImg(sprites[0], -1, null);
+        Assert.Same(sprites[0], Find<Image>("Image_Right_L").sprite);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Common;
@@ -104,19 +105,36 @@ public class ViewTests : EngineTest
         Assert.Equal(SavedViewData.ViewDataType.Official, saved.m_DefViewData[1].m_DataType);
         Assert.Equal(0, saved.m_DefViewData[1].m_ViewID);
         Assert.Equal("b", saved.GetDefViewData(2).m_ViewName);
+
+        // A point with no default falls back to its official view, none until it is made.
+        SavedViewData fresh = new SavedViewData(1);
+        fresh.InitOfficialViewDatas(new[] { View(0, 1, true) });
+        Assert.Null(fresh.GetDefViewData(0));
     }
 
     [Fact]
     public void StringForms_ReadBackThroughConvert()
     {
-        ViewPoint_KeJian view = ViewPoint_KeJian.Convert(ViewString);
-        Assert.Equal(ViewString, view.ToString());
-        CustomViewData.RecordData record = CustomViewData.RecordData.Convert(RecordString);
-        Assert.Equal(RecordString, record.ToString());
-        Assert.Empty(CustomViewData.RecordData.Convert("0.000000/1/").m_ModelBtnAct);
-        Assert.Equal("Custom 3", SavedViewData.DefultViewData.Convert("Custom 3").ToString());
-        CustomViewData data = CustomViewData.Convert(View(1, 2, false));
-        Assert.Equal("1;2;v2;False;" + ViewString + ";" + RecordString + ";", data.ToString());
+        // The forms hold dotted numbers whatever the machine's culture.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ViewPoint_KeJian view = ViewPoint_KeJian.Convert(ViewString);
+            Assert.Equal(ViewString, view.ToString());
+            CustomViewData.RecordData record = CustomViewData.RecordData.Convert(RecordString);
+            Assert.Equal(RecordString, record.ToString());
+            Assert.Empty(CustomViewData.RecordData.Convert("0.000000/1/").m_ModelBtnAct);
+            Assert.Equal("Custom 3", SavedViewData.DefultViewData.Convert("Custom 3").ToString());
+            CustomViewData data = CustomViewData.Convert(View(1, 2, false));
+            Assert.Equal("1;2;v2;False;" + ViewString + ";" + RecordString + ";", data.ToString());
+            record.RecordModelBtnTrig(1);
+            Assert.Equal("1.500000,1", record.m_ModelBtnAct[2]);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -154,6 +172,7 @@ public class ViewTests : EngineTest
         Assert.Equal(3, inside.m_ReordData.m_ActionIndex);
         Assert.Equal(Screen.width / 3, inside.m_Picture.width);
         Assert.Equal(Screen.height / 3, inside.m_Picture.height);
+        Assert.Null(RenderTexture.active);
         Assert.Equal(before, rot.CurrentViewPointData.ToString());
         Texture2D decoded = CustomViewData.DeCodeTexString(inside.m_PictureCode);
         Assert.Equal(inside.m_PictureBytes, decoded.EncodeToPNG());
@@ -176,6 +195,13 @@ public class ViewTests : EngineTest
         Engine.SetMouse(Vector3.zero, -1, 0);
         Engine.Run(0.5f);
         Near(Mathf.Repeat(20 + 30 * 100, 360), rot.transform.localEulerAngles.y, 0.5f);
+
+        // A glide that ends at a negative pitch keeps it when the next drag starts.
+        rot.SetPosition(Point(new Vector3(-10, 20, 0), new Vector3(0, 0, 1), -5, 0.2f));
+        Engine.Run(0.5f);
+        Engine.SetMouse(Vector3.zero, 0, -1, 1, 0);
+        Engine.Frame();
+        Near(350, rot.transform.localEulerAngles.x, 0.01f);
     }
 
     [Fact]

@@ -224,6 +224,11 @@ namespace NewKeJian
                 m_OffsetX = transform.localEulerAngles.x;
                 m_OffsetY = transform.localEulerAngles.y;
             }
+            // A negative pitch reads as, e.g., 350; the clamp needs it as -10.
+            if (m_OffsetX > 180)
+            {
+                m_OffsetX -= 360;
+            }
         }
         /// <summary>
         /// Captures the current pose as a view point with a moveTime of 0.

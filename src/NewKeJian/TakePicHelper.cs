@@ -38,6 +38,9 @@ namespace NewKeJian
             t.Apply();
 
             camera.targetTexture = null;
+            // The render texture is only needed for this one picture.
+            RenderTexture.active = null;
+            Object.Destroy(rt);
             rot.SetPosition_TakePic(curP);
             return t;
         }

@@ -114,7 +114,8 @@ namespace Others
 
             // Screen z is depth from the camera; labels further back than the line start gain
             // alpha. The 0.6 offset makes equal depth show at 60%.
-            float tweenValue = (dis_Line - dis_Word) / m_Dis_Org;
+            // A label straight above or below its point has no ground distance to scale by.
+            float tweenValue = m_Dis_Org > 0 ? (dis_Line - dis_Word) / m_Dis_Org : 0f;
             tweenValue += m_Offset_Alpha;
             tweenValue = Mathf.Clamp(tweenValue, 0f, 1f);
 

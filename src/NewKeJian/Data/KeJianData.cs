@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJson;
 using CyriZo.Data;
@@ -210,10 +211,10 @@ namespace NewKeJian.Data
         {
             string angleStr = angle.ToString();
             string posStr = pos.ToString();
-            string disStr = camModelDis.ToString("f4");
-            string timeStr = moveTime.ToString();
+            string disStr = camModelDis.ToString("f4", CultureInfo.InvariantCulture);
+            string timeStr = moveTime.ToString(CultureInfo.InvariantCulture);
             // Field order is angle/distance/position/time, which Convert reads back in the same
-            // order.
+            // order; numbers are written with a dot in any culture.
             return string.Format("{0}/{1}/{2}/{3}", angleStr, disStr, posStr, timeStr);
         }
         public string ToReadableString()
@@ -231,9 +232,9 @@ namespace NewKeJian.Data
             // Expects exactly the four '/'-separated fields written by ToString.
             string[] strValues = dataString.Split('/');
             CVector3 angle = CVector3.Convert(strValues[0]);
-            float camModelDis = float.Parse(strValues[1]);
+            float camModelDis = float.Parse(strValues[1], CultureInfo.InvariantCulture);
             CVector3 pos = CVector3.Convert(strValues[2]);
-            float moveTime = float.Parse(strValues[3]);
+            float moveTime = float.Parse(strValues[3], CultureInfo.InvariantCulture);
 
             return new ViewPoint_KeJian(angle, pos, camModelDis, moveTime);
         }

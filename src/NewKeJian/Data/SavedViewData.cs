@@ -2,6 +2,7 @@ using NewKeJian;
 using Common;
 using NewKeJian.Data;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -225,9 +226,8 @@ namespace NewKeJian.Data
         }
         public CustomViewData GetDefViewData(int zhishidianID)
         {
-            // Throws if no default was set or loaded for this point, because the slot is then
-            // null.
-            DefultViewData data = m_DefViewData[zhishidianID];
+            // A point with no default set or loaded falls back to its official view 0.
+            DefultViewData data = m_DefViewData[zhishidianID] ?? DefultViewData.Defult;
             if (data.m_DataType == ViewDataType.Official)
             {
                 // Returns null when no view with that ID exists.
@@ -240,11 +240,11 @@ namespace NewKeJian.Data
         }
         CustomViewData findViewData(List<CustomViewData> datas, int viewID)
         {
-            // The official list starts with a null placeholder, so a lambda reading a member of it
-            // would throw until slot 0 is filled.
+            // The official list starts with a null placeholder until slot 0 is filled, which is
+            // skipped.
             return datas.Find((CustomViewData data) =>
             {
-                return data.m_ViewID == viewID;
+                return data != null && data.m_ViewID == viewID;
             });
         }
         public void SetInsideView(int jiaohuID, ViewPoint_KeJian viewPointData)
@@ -413,7 +413,7 @@ namespace NewKeJian.Data
 
                 public void RecordModelBtnTrig(int id)
                 {
-                    m_ModelBtnAct.Add(string.Format("{0},{1}", m_RecTime.ToString("f6"), id));
+                    m_ModelBtnAct.Add(string.Format("{0},{1}", m_RecTime.ToString("f6", CultureInfo.InvariantCulture), id));
                 }
                 public override string ToString()
                 {
@@ -421,15 +421,14 @@ namespace NewKeJian.Data
                     string modelRecords = string.Join(" ", m_ModelBtnAct.ToArray());
                     // Format is "time/action/entries" with entries separated by spaces, e.g.
                     // "1.500000/2/0.250000,7 1.000000,3".
-                    recordTrace = m_RecTime.ToString("f6") + "/" + m_ActionIndex + "/" + (modelRecords);
+                    recordTrace = m_RecTime.ToString("f6", CultureInfo.InvariantCulture) + "/" + m_ActionIndex + "/" + (modelRecords);
                     return recordTrace;
                 }
                 public static RecordData Convert(string stringValue)
                 {
                     string[] strs = stringValue.Split('/');
-                    // Parsing uses the current culture while ToString("f6") also does, so text
-                    // written under one decimal separator may fail under another.
-                    float time = float.Parse(strs[0]);
+                    // Times are written and read with a dot in any culture.
+                    float time = float.Parse(strs[0], CultureInfo.InvariantCulture);
                     int index = int.Parse(strs[1]);
                     List<string> models = new List<string>();
                     // An empty trace field means no button entries, not one empty entry.

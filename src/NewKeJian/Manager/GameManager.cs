@@ -317,6 +317,7 @@ namespace NewKeJian.Manager
                 // the button table built in InitKeJianAssets.
                 RegisterAnimPlayAction();
             }
+            www.Dispose();
             BackToIdle();
             GameGlobal.m_NewCourseWareControl.Init_ModelTransform(m_Actor.gameObject);
         }
@@ -358,6 +359,7 @@ namespace NewKeJian.Manager
                 {
                     actionDataList[index].SetBtnImage(www.texture);
                 }
+                www.Dispose();
             }
             //课件亮点UI初始化
             yield return StartCoroutine(m_HomePageControl.Init_HomePage(actionDataList));

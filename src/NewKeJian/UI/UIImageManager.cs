@@ -59,13 +59,15 @@ namespace NewKeJian.UI
         public void ShowImg(Sprite sprite, int imgPosIndex, Transform linkModelTrans)
         {
             int index = imgPosIndex;
-            // -1 takes the first free slot or the slot already holding this sprite; if none is
-            // found the index stays -1 and an error is logged.
+            // -1 takes the first free slot, or the slot already holding this sprite, among the
+            // current orientation's half; if none is found the index stays -1 and an error is
+            // logged.
             if (imgPosIndex == -1)//传入位置为-1时，自动分配位置
             {
-                for (int i = 0; i < m_Images.Length; i++)
+                int start = isVertical ? 0 : m_Images.Length / 2;
+                for (int i = 0; i < m_Images.Length / 2; i++)
                 {
-                    if (m_Images[i].sprite == null || m_Images[i].sprite == sprite)//为空时插入，已经存在时替换
+                    if (m_Images[start + i].sprite == null || m_Images[start + i].sprite == sprite)//为空时插入，已经存在时替换
                     {
                         index = i;
                         break;
@@ -77,6 +79,11 @@ namespace NewKeJian.UI
                     return;
                 }
             }
+            // Kept so ChangeScreen can show it again in the other orientation.
+            isshowing = true;
+            nowsprite = sprite;
+            nowimgPosIndex = imgPosIndex;
+            nowlinkModelTrans = linkModelTrans;
             if (isVertical)
             {
                 m_Images[index].sprite = sprite;
@@ -92,6 +99,10 @@ namespace NewKeJian.UI
 
         public void HideImg(Sprite sprite)
         {
+            if (sprite == nowsprite)
+            {
+                isshowing = false;
+            }
             for (int i = 0; i < m_Images.Length; i++)
             {
                 // Only the first picture holding this sprite is hidden.
@@ -154,6 +165,7 @@ namespace NewKeJian.UI
         //手动清理界面上的image数据
         public void Clear()
         {
+            isshowing = false;
             for (int i = 0; i < m_Images.Length; i++)
             {
                 iTween.Stop(m_Images[i].gameObject);
@@ -172,7 +184,7 @@ namespace NewKeJian.UI
         public void ChangeScreen()
         {
             isVertical = !isVertical;
-            // Only redraws after a flip when isshowing is set; ShowImg itself never sets it.
+            // Redraws the last picture ShowImg showed, if it is still shown.
             if (isshowing)
             {
                 Clear();

@@ -212,16 +212,18 @@ namespace NewKeJian.UI
 
         private void OnUpdateScrollBtnState(Vector2 value)
         {
-            // The tolerance absorbs float error at the ends. The early return leaves the other
-            // button's state unchanged.
+            // The tolerance absorbs float error at the ends. A step can go from one end straight
+            // to the other, so each end also frees the other button.
             if (value.y <= 0.0001f)
             {
                 m_Btn_ZhiShiDianDown.interactable = false;
+                m_Btn_ZhiShiDianUp.interactable = true;
                 return;
             }
             if (value.y >= 0.9999f)
             {
                 m_Btn_ZhiShiDianUp.interactable = false;
+                m_Btn_ZhiShiDianDown.interactable = true;
                 return;
             }
             if (!m_Btn_ZhiShiDianDown.interactable)
