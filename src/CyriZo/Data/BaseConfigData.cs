@@ -16,17 +16,15 @@ namespace CyriZo.Data
         public static string ToJson<T>(T item) where T : BaseConfigData
         {
             // LitJson serialises the public fields and properties of the runtime object.
-            string json = JsonMapper.ToJson(item); ;
-            return json;
+            return JsonMapper.ToJson(item);
         }
         /// <summary>
         /// JSON字符串转化为数据对象
         /// </summary>
         public static T ToData<T>(string jsonString) where T : BaseConfigData
         {
-            Type itemType = typeof(T);
             // The "as" cast yields null rather than throwing if the result is not a T.
-            return JsonMapper.ToObject(jsonString, itemType) as T;
+            return JsonMapper.ToObject(jsonString, typeof(T)) as T;
         }
 
 

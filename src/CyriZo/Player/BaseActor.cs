@@ -88,7 +88,7 @@ namespace CyriZo.Player
             modelObj.transform.localRotation = Quaternion.identity;
 
             // Effects and play calls need this avatar; InitEffect polls for it.
-            m_Avatar = (BaseAvatar)modelObj.AddComponent<T>();
+            m_Avatar = modelObj.AddComponent<T>();
             m_Avatar.Init(animCtrl, groundDataStrings, wordTags, m_WordLinePrefab, m_WordTextPrefab, mirrorDataStrings, actions);
         }
 
