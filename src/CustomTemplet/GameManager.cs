@@ -171,7 +171,6 @@ namespace CustomTemplet
 
                 //将模型转向玩家
                 float cam_Ang = Camera.main.transform.eulerAngles.y;
-                float new_Ang = obj.transform.eulerAngles.y;
 
                 // Keeps the yaw in 0..360 for sums up to 720, e.g. camera 350 plus model 30 gives
                 // 380, stored as 20.
@@ -437,17 +436,15 @@ namespace CustomTemplet
                 int index = 0;
                 foreach (AnimInteraction interaction in customAnimData.animInteractions)
                 {
-                    // Copied to a local so each closure holds its own interaction.
-                    AnimInteraction copyInteraction = interaction;
                     Trigger_Base trigger = null;
 
-                    switch (copyInteraction.interactionType)
+                    switch (interaction.interactionType)
                     {
                         case InteractionType.Normal:
-                            trigger = InitTrigger_Normal(customAnimData.animName, index++, copyInteraction);
+                            trigger = InitTrigger_Normal(customAnimData.animName, index++, interaction);
                             break;
                         case InteractionType.Sub:
-                            trigger = InitTrigger_Sub(customAnimData.animName, index++, copyInteraction);
+                            trigger = InitTrigger_Sub(customAnimData.animName, index++, interaction);
                             break;
                         default:
                             break;
@@ -502,8 +499,7 @@ namespace CustomTemplet
 
             for (int i = 0; i < actionCount; i++)
             {
-                int index2 = i;
-                AddSubAction(subTrigger, actionCount, interaction.interactionDatas[index2]);
+                AddSubAction(subTrigger, actionCount, interaction.interactionDatas[i]);
             }
 
             return subTrigger;

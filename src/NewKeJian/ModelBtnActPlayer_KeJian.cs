@@ -21,16 +21,15 @@ namespace NewKeJian
             m_ModelBtnDir = new Dictionary<ModelBtnData_KeJian, ModelBtnTrigger>();
             for (int i = 0; i < datas.Count; i++)
             {
-                int index = i;
-                ModelBtnData_KeJian data = datas[index];
+                ModelBtnData_KeJian data = datas[i];
                 GameObject btnObj = Instantiate(m_BtnPrefab);
-                btnObj.name = m_BtnPrefab.name + index;
+                btnObj.name = m_BtnPrefab.name + i;
                 btnObj.transform.SetParent(transform);
                 btnObj.transform.localPosition = data.btnLocalPos.GetVector();
                 btnObj.transform.localScale = data.btnLocalScale.GetVector();
                 btnObj.transform.localEulerAngles = Vector3.zero;
                 var trigger = btnObj.AddComponent<ModelBtnTrigger>();
-                trigger.Init(Play, index);
+                trigger.Init(Play, i);
                 m_ModelBtnDir.Add(data, trigger);
             }
             // Hides all buttons. Needs the table and list created above.

@@ -84,10 +84,9 @@ namespace CyriZo.Effect
             // than two textures, no blend runs.
             for (int i = 0; i < m_Textures.Length - 1; i++)
             {
-                int index = i;
-                m_Material.mainTexture = m_Textures[index];
-                m_Material.SetTexture(m_Texture0Name, m_Textures[index]);
-                m_Material.SetTexture(m_Texture1Name, m_Textures[index + 1]);
+                m_Material.mainTexture = m_Textures[i];
+                m_Material.SetTexture(m_Texture0Name, m_Textures[i]);
+                m_Material.SetTexture(m_Texture1Name, m_Textures[i + 1]);
                 // Waits until OnChange has finished the current pair before switching to the next
                 // one.
                 yield return StartCoroutine("OnChange");
@@ -151,10 +150,9 @@ namespace CyriZo.Effect
         {
             for (int i = startIndex; i < m_Textures.Length - 1; i++)
             {
-                int index = i;
-                m_Material.mainTexture = m_Textures[index];
-                m_Material.SetTexture(m_Texture0Name, m_Textures[index]);
-                m_Material.SetTexture(m_Texture1Name, m_Textures[index + 1]);
+                m_Material.mainTexture = m_Textures[i];
+                m_Material.SetTexture(m_Texture0Name, m_Textures[i]);
+                m_Material.SetTexture(m_Texture1Name, m_Textures[i + 1]);
                 yield return StartCoroutine("OnChange");
             }
             if (m_IsLoop)

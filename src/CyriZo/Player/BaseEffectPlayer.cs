@@ -57,9 +57,8 @@ namespace CyriZo.Player
                 m_Effects = new Dictionary<string, BaseEffect>();
                 for (int i = 0; i < effDatas.Length; i++)
                 {
-                    int index = i;
-                    m_Effects.Add(effDatas[index].name, effDatas[index].Init(actorTrans));
-                    yield return m_Effects[effDatas[index].name];
+                    m_Effects.Add(effDatas[i].name, effDatas[i].Init(actorTrans));
+                    yield return m_Effects[effDatas[i].name];
                 }
             }
         }

@@ -141,7 +141,6 @@ namespace CyriZo.Resource
 
             for (int i = 0; i < customData.animClipInfoDatas.Count; i++)
             {
-                int index = i;
                 BaseAnimClipInfoData data = customData.animClipInfoDatas[i];
                 yield return StartCoroutine(OnLoadArtAssets(data, artResUrl + "/ModelArtRes/" + data.animClipName, actor));
             }

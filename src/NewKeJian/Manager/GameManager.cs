@@ -129,7 +129,6 @@ namespace NewKeJian.Manager
                 m_fourdexperiencemodelcontrol.InitModelTransformRotAndScale();
                 //ar相机的y旋转轴+模型的y旋转轴=模型渲染出来的y轴的Rotation
                 float cam_Ang = Camera.main.transform.eulerAngles.y;
-                float new_Ang = fourDModel.transform.eulerAngles.y;
                 // Model yaw is the camera yaw plus the configured yaw. One wrap brings it back
                 // into 0..360, e.g. 300 + 90 = 390 -> 30, and 10 + (-40) = -30 -> 330.
                 float ang = cam_Ang + rotAng.y;
@@ -342,8 +341,7 @@ namespace NewKeJian.Manager
             for (int i = 0; i < actionDataList.Count; i++)
             {
                 //读取UI图片
-                int index = i;
-                if (string.IsNullOrEmpty(actionDataList[index].btnImgName))
+                if (string.IsNullOrEmpty(actionDataList[i].btnImgName))
                 {
                     Debug.LogError("知识点图片缺少： " + actionDataList[i].actionName);
                     continue;
@@ -357,7 +355,7 @@ namespace NewKeJian.Manager
                 }
                 else
                 {
-                    actionDataList[index].SetBtnImage(www.texture);
+                    actionDataList[i].SetBtnImage(www.texture);
                 }
                 www.Dispose();
             }

@@ -22,8 +22,6 @@ namespace NewKeJian.UI
 
         public void InitBriefs()
         {
-            RectTransform prefabTrans = m_BriefPrefab.GetComponent<RectTransform>();
-
             int prefabCount = m_Briefs.Length - 1;
             float total = GetComponent<RectTransform>().rect.height;
 
