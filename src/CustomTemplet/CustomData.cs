@@ -106,10 +106,10 @@ namespace CustomTemplet
             foreach (string key in customAnimDatas.Keys)
             {
                 JsonData animJsonData = customAnimDatas[key];
-                CustomAnimData customSceneData = new CustomAnimData();
-                customSceneData.animName = animJsonData["animName"].ToString();
-                customSceneData.isIdle = bool.Parse(animJsonData["isIdle"].ToString());
-                customSceneData.isLoop = bool.Parse(animJsonData["isLoop"].ToString());
+                CustomAnimData customAnimData = new CustomAnimData();
+                customAnimData.animName = animJsonData["animName"].ToString();
+                customAnimData.isIdle = bool.Parse(animJsonData["isIdle"].ToString());
+                customAnimData.isLoop = bool.Parse(animJsonData["isLoop"].ToString());
                 JsonData interactionsJD = animJsonData["animInteractions"];
                 for (int j = 0; j < interactionsJD.Count; j++)
                 {
@@ -136,10 +136,10 @@ namespace CustomTemplet
                         BaseInteractionData baseInteractionData = (BaseInteractionData)JsonMapper.ToObject(interactionData.ToJson(), dataType);
                         customDataInteraction.interactionDatas.Add(baseInteractionData);
                     }
-                    customSceneData.animInteractions.Add(customDataInteraction);
+                    customAnimData.animInteractions.Add(customDataInteraction);
                 }
                 // Keys come from the JSON, so the dictionary key can differ from animName.
-                customData.customAnimDatas.Add(key, customSceneData);
+                customData.customAnimDatas.Add(key, customAnimData);
             }
 
             customData.modelPos = JsonMapper.ToObject<CVector3>(neModelPos.ToJson());

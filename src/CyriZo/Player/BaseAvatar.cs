@@ -52,7 +52,6 @@ namespace CyriZo.Player
 
         private GameObject[] m_Grounds;
 
-        private static readonly string m_WordName = "Text_Ctrl";
         private GameObject[] m_Words;
 
         protected Dictionary<string, List<WordTag>> m_WordTags;
@@ -148,7 +147,7 @@ namespace CyriZo.Player
         private void InitWords()
         {
             //Get Words Trans
-            Transform wordTrans = transform.FindChild(m_WordName);
+            Transform wordTrans = transform.FindChild(GenelDefine.m_WordCtrlName);
             if (!wordTrans)
             {
                 Debug.LogWarning("No Word?");

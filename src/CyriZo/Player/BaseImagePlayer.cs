@@ -43,12 +43,12 @@ namespace CyriZo.Player
         /// </summary>
         public void Play(string key, int id)
         {
-            List<UIImageData> audioList = null;
-            if (m_UIImageDatas.TryGetValue(key, out audioList))
+            List<UIImageData> uiImageList = null;
+            if (m_UIImageDatas.TryGetValue(key, out uiImageList))
             {
-                if (id >= 0 && id < audioList.Count)
+                if (id >= 0 && id < uiImageList.Count)
                 {
-                    OnPlay(audioList[id]);
+                    OnPlay(uiImageList[id]);
                 }
                 else
                 {
@@ -73,12 +73,12 @@ namespace CyriZo.Player
         public void Stop(string key, int id)
         {
             // Unlike Play, unknown keys and out-of-range IDs are ignored here without logging.
-            List<UIImageData> audioList = null;
-            if (m_UIImageDatas.TryGetValue(key, out audioList))
+            List<UIImageData> uiImageList = null;
+            if (m_UIImageDatas.TryGetValue(key, out uiImageList))
             {
-                if (id >= 0 && id < audioList.Count)
+                if (id >= 0 && id < uiImageList.Count)
                 {
-                    OnStop(audioList[id]);
+                    OnStop(uiImageList[id]);
                 }
             }
         }
