@@ -2,12 +2,12 @@ using UnityEngine;
 
 namespace Common
 {
+    /// <summary>
+    /// Shared constants and process-wide ids; the file and folder names here are joined onto
+    /// server paths by the loaders.
+    /// </summary>
     public static class GenelDefine
     {
-        /// <summary>
-        /// Shared constants and process-wide ids; the file and folder names here are joined onto
-        /// server paths by the loaders.
-        /// </summary>
         public static readonly int m_SavedViewLength = 5;
 
         public readonly static string DataName_Custom = "CustomData.Nml";
