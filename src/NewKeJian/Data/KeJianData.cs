@@ -19,11 +19,11 @@ namespace NewKeJian.Data
         /// 模型动画相关数据
         /// </summary>
         public Data_Nml animDatas = null;
+        public List<ActionData_KeJian> actionDatas = null;
+        public List<ModelBtnData_KeJian> modelBtnDatas = null;
         /// <summary>
         /// Camera views used by CamRot: limits, idle pose and saved view points.
         /// </summary>
-        public List<ActionData_KeJian> actionDatas = null;
-        public List<ModelBtnData_KeJian> modelBtnDatas = null;
         public CameraViewData_KeJian camViewData = null;
     }
 
